@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class CameraRegister : MonoBehaviour
+{
+	public AppState associatedAppState;
+
+	#region Lyfe
+	/// <summary>
+	/// Needs CameraManager.Instance set before this Awake, and a Camera here.
+	/// </summary>
+	private void Awake()
+	{
+        CameraManager.Instance.RegisterCamera(GetComponent<Camera>(), this.associatedAppState);
+    }
+	#endregion
+}

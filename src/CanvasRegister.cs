@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class CanvasRegister : MonoBehaviour
+{
+    public AppState associatedAppState;
+
+    #region Lyfe
+    /// <summary>
+    /// Needs GUIManager.Instance set before this Awake, and a Canvas here.
+    /// </summary>
+    private void Awake()
+    {
+        GUIManager.Instance.RegisterCanvas(GetComponent<Canvas>(), this.associatedAppState);
+    }
+    #endregion
+}

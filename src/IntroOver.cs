@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Ends the intro cinematic when the animator enters this state, not when the state finishes.
+/// </summary>
+public class IntroOver : StateMachineBehaviour 
+{
+
+	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        // The cinematic is closed before the app switches to the Game state.
+        CinematicManager.Instance.CinematicOver();
+        GameManager.Instance.ChangeAppState(AppState.Game);
+	}
+}
