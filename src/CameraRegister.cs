@@ -10,7 +10,7 @@ public class CameraRegister : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
-        CameraManager.Instance.RegisterCamera(GetComponent<Camera>(), this.associatedAppState);
+        CameraAndGUIManager.Instance.RegisterCamera(GetComponent<Camera>(), this.associatedAppState);
     }
 	#endregion
 }

@@ -10,7 +10,7 @@ public class CanvasRegister : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        GUIManager.Instance.RegisterCanvas(GetComponent<Canvas>(), this.associatedAppState);
+        CameraAndGUIManager.Instance.RegisterCanvas(GetComponent<Canvas>(), this.associatedAppState);
     }
     #endregion
 }

@@ -44,7 +44,7 @@ public abstract class LairBlingController : LairNodeController {
     public override void Activate() {
         this.stageController.stageManager.vehicle.agent.enabled = false;
         this.stageController.stageManager.vehicle.Animate(vehicleAnchor, 0.3f);
-        this.stageController.stageManager.vehicle.animationManager.TriggerAnimation(vehicleAnimation);
+        this.stageController.stageManager.vehicle.lairAnimationManager.TriggerAnimation(vehicleAnimation);
         OnActivate();
     }
     public override void Deactivate() {
@@ -55,7 +55,7 @@ public abstract class LairBlingController : LairNodeController {
     public virtual void OnActivate() {
     }
     public virtual void OnDeactivate() {
-        this.stageController.stageManager.vehicle.animationManager.StopCurrentAnimation();
+        this.stageController.stageManager.vehicle.lairAnimationManager.StopCurrentAnimation();
     }
     /// <summary>
     /// Overwrites the serialized blingCollider with this object's BoxCollider, null if there is

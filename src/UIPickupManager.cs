@@ -10,7 +10,7 @@ public enum PickupType
 {
     Stud,
     Ammo,
-    Blueprint
+    Blueprint, Cloud
 }
 
 /// <summary>

@@ -38,6 +38,23 @@ public static class Utilities
         return false;
     }
 
+    /// <summary>
+    /// Casts a ray of the given length straight down from the transform onto the given layer.
+    /// </summary>
+    public static bool IsGrounded(this Transform transform, float distance, int layer)
+    {
+        return Physics.Raycast(transform.position, Vector3.down, distance, 1 << layer);
+    }
+
+    /// <summary>
+    /// Turns a world point seen by camera into a position on this canvas, measured from its centre.
+    /// </summary>
+    public static Vector3 WorldToCanvasPosition(this RectTransform canvas, Camera camera, Vector3 worldPoint)
+    {
+        Vector3 viewport = camera.WorldToViewportPoint(worldPoint);
+        return new Vector3((viewport.x - 0.5f) * canvas.sizeDelta.x, (viewport.y - 0.5f) * canvas.sizeDelta.y, 0f);
+    }
+
 	/// <summary>
 	/// Any value without a case, including a combined flag value, maps to CharacterName.None.
 	/// </summary>
@@ -138,7 +155,7 @@ public static class Utilities
 		return microfig;
 	}
 
-    public static CharacterName ConvertCharacterTo (SuperHero heroCharacter)
+    public static CharacterName ConvertCharacterTo (this SuperHero heroCharacter)
     {
 		CharacterName convertedCharacter = CharacterName.None;
 
@@ -158,7 +175,7 @@ public static class Utilities
         return convertedCharacter;
     }
 	
-	public static CharacterName ConvertCharacterTo (Villain villainCharacter)
+	public static CharacterName ConvertCharacterTo (this Villain villainCharacter)
     {
 		CharacterName convertedCharacter = CharacterName.None;
 

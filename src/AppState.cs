@@ -1,0 +1,4 @@
+public enum AppState
+{
+    Loading, CharacterSelection, Cinematic, Game, Reward, Lair
+}

@@ -1,0 +1,4 @@
+public enum BlueprintType
+{
+    Character, Hologram, Colored, ComingSoon
+}

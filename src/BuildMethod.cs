@@ -1,0 +1,4 @@
+public enum BuildMethod
+{
+    None, DIY, Randomize
+}

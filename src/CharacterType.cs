@@ -1,0 +1,4 @@
+public enum CharacterType
+{
+    Hero, Villain2
+}

@@ -1,0 +1,4 @@
+public enum GameState
+{
+    Started, Chase, TransitionToShowdown, Showdown, TransitionToChase
+}

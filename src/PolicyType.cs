@@ -1,0 +1,4 @@
+public enum PolicyType
+{
+    cookie, terms, privacy
+}

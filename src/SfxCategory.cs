@@ -1,0 +1,4 @@
+public enum SfxCategory
+{
+    General, UI, Lair, Collisions, Car, Character, Location, Conflict
+}

@@ -1,0 +1,4 @@
+public enum Tutorial
+{
+    None, CL1SteeringWheel, CL2Attack
+}

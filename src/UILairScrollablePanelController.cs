@@ -1,0 +1,57 @@
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// The conflict machine's touch panel. While held, worldDelta is this frame's horizontal drag in
+/// world units; OnRelease fires on every release, then OnPress if the pointer hardly moved (a tap).
+/// </summary>
+public class UILairScrollablePanelController : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+{
+    public event Action OnPress;
+    public event Action OnRelease;
+    public bool isInteractable;
+    public bool isPressed { get; private set; }
+    public Vector3 worldDelta { get; private set; }
+
+    /// <summary>
+    /// World units a drag across the whole screen width scrolls.
+    /// </summary>
+    public float worldUnitsPerScreenWidth = 10f;
+    /// <summary>
+    /// A release within this many pixels of the press counts as a tap.
+    /// </summary>
+    public float tapDistance = 10f;
+
+    private Vector3 pressPosition;
+    private Vector3 lastPosition;
+
+    public void OnPointerDown(PointerEventData eventData)
+    {
+        if (!isInteractable)
+            return;
+        isPressed = true;
+        pressPosition = lastPosition = Input.mousePosition;
+    }
+
+    public void OnPointerUp(PointerEventData eventData)
+    {
+        if (!isPressed)
+            return;
+        isPressed = false;
+        worldDelta = Vector3.zero;
+        if (OnRelease != null)
+            OnRelease();
+        if (isInteractable && (Input.mousePosition - pressPosition).magnitude <= tapDistance && OnPress != null)
+            OnPress();
+    }
+
+    void Update()
+    {
+        if (!isPressed)
+            return;
+        Vector3 position = Input.mousePosition;
+        worldDelta = new Vector3((position.x - lastPosition.x) / Screen.width * worldUnitsPerScreenWidth, 0f, 0f);
+        lastPosition = position;
+    }
+}

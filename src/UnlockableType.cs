@@ -1,0 +1,4 @@
+public enum UnlockableType
+{
+    PlayableMicrofig, OpponentMicrofig, Location, Conflict, Powerup
+}

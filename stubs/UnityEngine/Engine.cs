@@ -1,0 +1,345 @@
+// Stand-in for the Unity engine (UnityEngine): the frame loop, lifecycle messages, scene loading and the host's entry points. Not the real engine.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    /// <summary>What Unity's player does around the scripts; the host drives it.</summary>
+    public static class Engine
+    {
+        internal static readonly List<GameObject> objects = new List<GameObject>();      // scene objects, creation order
+        internal static readonly List<Component> components = new List<Component>();    // their components, creation order
+        internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        internal static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
+        static readonly List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
+        static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
+        static readonly HashSet<GameObject> pendingWake = new HashSet<GameObject>();
+        static int building;
+
+        internal sealed class PendingInvoke { public MonoBehaviour owner; public string method; public float due, rate; }
+
+        /// <summary>Where Debug.Log and engine-caught exceptions go.</summary>
+        public static Action<string> Log = Console.WriteLine;
+        /// <summary>Runs each frame after the EngineUpdate pass, before LateUpdate (tweens, physics triggers).</summary>
+        public static event Action SystemsUpdate;
+        /// <summary>Name of the last scene loaded as a single scene.</summary>
+        public static string LoadedScene { get; private set; } = "";
+
+        #region Host API
+        public static void RegisterScene(string name, Action build) => scenes[name] = build;
+        public static void ClearScenes() => scenes.Clear();
+
+        /// <summary>Loads a scene now: a single load first destroys every root not kept by DontDestroyOnLoad.</summary>
+        public static void LoadScene(string name, bool additive)
+        {
+            if (!scenes.TryGetValue(name, out var build)) throw new ArgumentException("Scene '" + name + "' is not registered");
+            if (!additive)
+            {
+                foreach (var go in objects.ToArray())
+                    if (!go.destroyed && go.transform.parentRef == null && !go.dontDestroy) DestroyNow(go);
+                Compact();
+                LoadedScene = name;
+            }
+            Build(build);
+        }
+
+        /// <summary>Runs <paramref name="build"/> with Awake/OnEnable deferred, then wakes what it made in creation order.</summary>
+        static void Build(Action build)
+        {
+            building++;
+            try { build(); }
+            finally { building--; }
+            if (building > 0) return;
+            var list = new GameObject[pendingWake.Count];
+            pendingWake.CopyTo(list);
+            pendingWake.Clear();
+            Array.Sort(list, (a, b) => a.id.CompareTo(b.id));
+            foreach (var go in list)
+                if (go.activeInHierarchy && !go.isAsset)
+                    foreach (var c in go.components.ToArray()) if (!c.destroyed) Wake(c);
+        }
+
+        /// <summary>Turns a built hierarchy into a prefab asset: out of the scene, no lifecycle, survives loads.</summary>
+        public static void MakePrefab(GameObject root)
+        {
+            root.transform.SetParentInternal(null, false);
+            MarkAsset(root);
+        }
+        internal static void MarkAsset(GameObject go)
+        {
+            go.isAsset = true;
+            objects.Remove(go);
+            pendingWake.Remove(go);
+            foreach (var c in go.components) components.Remove(c);
+            foreach (var ch in go.transform.children) MarkAsset(ch.gameObject);
+        }
+
+        /// <summary>Runs one whole frame of <paramref name="deltaTime"/> seconds (unscaled).</summary>
+        public static void Frame(float deltaTime)
+        {
+            Time.Advance(deltaTime);
+            foreach (var c in components.ToArray())
+                if (!c.started && c.awoken && c.IsEnabled && Live(c))
+                {
+                    c.started = true;
+                    if (Send(c, "Start") is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, null);
+                }
+            Each("Update");
+            RunCoroutines(false);
+            foreach (var i in invokes.ToArray())
+            {
+                if (!Object.Alive(i.owner)) { invokes.Remove(i); continue; }
+                if (Time.time < i.due || !invokes.Contains(i)) continue;
+                if (i.rate < 0f) invokes.Remove(i); else i.due += Mathf.Max(i.rate, 1e-4f);
+                Send(i.owner, i.method);
+            }
+            foreach (var c in components.ToArray())
+                if (c.IsEnabled && Live(c)) Guard(c.EngineUpdate);
+            Guard(() => SystemsUpdate?.Invoke());
+            Each("LateUpdate");
+            RunCoroutines(true);
+            for (bool any = true; any;)
+            {
+                any = false;
+                foreach (var d in destroyQueue.ToArray())
+                    if (d.at <= Time.time) { destroyQueue.Remove(d); DestroyNow(d.obj); any = true; }
+            }
+            Compact();
+            foreach (var op in loads.ToArray())
+            {
+                if (op.progress < 0.9f || !op.allowSceneActivation) { op.progress = 0.9f; continue; }
+                loads.Remove(op);
+                LoadScene(op.scene, op.additive);
+                op.progress = 1f; op.isDone = true;
+            }
+            Input.EndFrame();
+        }
+
+        /// <summary>Destroys everything and clears all engine state (time, input, PlayerPrefs cache); keeps registered scenes.</summary>
+        public static void Reset()
+        {
+            foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
+            objects.Clear(); components.Clear(); coroutines.Clear(); invokes.Clear();
+            destroyQueue.Clear(); loads.Clear(); pendingWake.Clear();
+            building = 0; LoadedScene = "";
+            Time.Reset(); Input.Reset(); Screen.Reset(); PlayerPrefs.DropCache();
+            Resetting?.Invoke();
+        }
+        /// <summary>For other stand-ins: clear your static state when the engine is reset.</summary>
+        internal static event Action Resetting;
+
+        /// <summary>Calls a method by name (any access, base classes too) if the component has it.</summary>
+        public static object SendMessageTo(Component c, string method, params object[] args) => Send(c, method, args);
+
+        /// <summary>Sends OnApplicationPause(paused) to every live component.</summary>
+        public static void ApplicationPause(bool paused) => Each("OnApplicationPause", paused);
+        /// <summary>Sends OnApplicationQuit to every live component.</summary>
+        public static void ApplicationQuit() => Each("OnApplicationQuit");
+        #endregion
+
+        #region Messages
+        static readonly Dictionary<(Type, string), (MethodInfo m, int n)[]> methodCache = new Dictionary<(Type, string), (MethodInfo, int)[]>();
+        static (MethodInfo m, int n)[] Methods(Type t, string name)
+        {
+            if (methodCache.TryGetValue((t, name), out var ms)) return ms;
+            var list = new List<(MethodInfo m, int n)>();
+            for (var k = t; k != null && k != typeof(Object); k = k.BaseType)
+                foreach (var m in k.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (m.Name == name && !m.IsGenericMethodDefinition && !list.Exists(o => o.m.GetBaseDefinition() == m.GetBaseDefinition()))
+                        list.Add((m, m.GetParameters().Length));
+            return methodCache[(t, name)] = list.ToArray();
+        }
+
+        /// <summary>Calls the named method: the overload taking all args, else one taking none. Exceptions are logged.</summary>
+        internal static object Send(Component c, string name, params object[] args)
+        {
+            (MethodInfo m, int n) best = default;
+            foreach (var x in Methods(c.GetType(), name))
+            {
+                if (x.n == args.Length) { best = x; break; }
+                if (x.n == 0 && best.m == null) best = x;
+            }
+            if (best.m == null) return null;
+            try { return best.m.Invoke(c, best.n == 0 ? null : args); }
+            catch (TargetInvocationException e) { LogException(e.InnerException); return null; }
+        }
+
+        internal static void LogException(Exception e) => Log("[Exception] " + e);
+        static void Guard(Action a) { try { a(); } catch (Exception e) { LogException(e); } }
+
+        static void Each(string message, params object[] args)
+        {
+            foreach (var c in components.ToArray())
+                if (c.started && c.IsEnabled && Live(c)) Send(c, message, args);
+        }
+
+        #endregion
+
+        #region Lifecycle
+        static readonly HashSet<Type> coreTypes = new HashSet<Type> { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(GameObject) };
+        internal static bool IsCoreType(Type t) => coreTypes.Contains(t);
+
+        internal static bool Live(Component c) => !c.destroyed && !c.go.isAsset && c.go.activeInHierarchy;
+
+        internal static void Register(GameObject go)
+        {
+            if (go.isAsset) return;
+            objects.Add(go);
+            components.AddRange(go.components);
+            if (building > 0) pendingWake.Add(go);
+        }
+        internal static void ReplaceComponent(Component old, Component now)
+        {
+            int i = components.IndexOf(old);
+            if (i >= 0) components[i] = now;
+        }
+        internal static void ComponentAdded(Component c)
+        {
+            if (c.go.isAsset) return;
+            components.Add(c);
+            if (building > 0) pendingWake.Add(c.go);
+            else if (c.go.activeInHierarchy) Wake(c);
+        }
+
+        /// <summary>Awake (once) then OnEnable (if enabled) for a component of an active object.</summary>
+        internal static void Wake(Component c)
+        {
+            if (c.go.isAsset) return;
+            if (building > 0) { pendingWake.Add(c.go); return; }
+            if (!c.awoken) { c.awoken = true; Send(c, "Awake"); }
+            if (!c.enableSent && c.IsEnabled && !c.destroyed && c.go.activeInHierarchy) { c.enableSent = true; Send(c, "OnEnable"); }
+        }
+
+        /// <summary>An object became active in the hierarchy: wake its components and active children.</summary>
+        internal static void Activate(GameObject go)
+        {
+            if (go.isAsset || !go.activeInHierarchy) return;
+            if (building > 0) { MarkPending(go); return; }
+            foreach (var c in go.components.ToArray()) if (!c.destroyed && go.activeInHierarchy) Wake(c);
+            foreach (var ch in go.transform.children.ToArray()) if (ch.gameObject.active) Activate(ch.gameObject);
+        }
+        static void MarkPending(GameObject go)
+        {
+            pendingWake.Add(go);
+            foreach (var ch in go.transform.children) MarkPending(ch.gameObject);
+        }
+
+        /// <summary>An object stopped being active in the hierarchy: OnDisable and stop its coroutines.</summary>
+        internal static void Deactivate(GameObject go)
+        {
+            foreach (var c in go.components.ToArray())
+            {
+                if (c.enableSent) { c.enableSent = false; Send(c, "OnDisable"); }
+                if (c is MonoBehaviour) foreach (var co in coroutines) if (co.owner == c) co.Stop();
+            }
+            foreach (var ch in go.transform.children.ToArray()) if (ch.gameObject.active) Deactivate(ch.gameObject);
+        }
+
+        internal static void QueueDestroy(Object o, float t) => destroyQueue.Add((o, Time.time + t));
+
+        internal static void DestroyNow(Object o)
+        {
+            if (!Object.Alive(o)) return;
+            if (o is GameObject go)
+            {
+                if (go.activeInHierarchy) Deactivate(go);
+                DestroyTree(go);
+                go.transform.parentRef?.children.Remove(go.transform);
+                go.transform.parentRef = null;
+            }
+            else if (o is Transform) Debug.LogError("Can't destroy Transform component of '" + o.name + "'");
+            else if (o is Component c)
+            {
+                if (c.enableSent) { c.enableSent = false; Send(c, "OnDisable"); }
+                if (c.awoken) Send(c, "OnDestroy");
+                c.destroyed = true;
+                c.go.components.Remove(c);
+            }
+            else o.destroyed = true;
+        }
+        static void DestroyTree(GameObject go)
+        {
+            foreach (var ch in go.transform.children.ToArray()) DestroyTree(ch.gameObject);
+            foreach (var c in go.components.ToArray()) if (c.awoken && !c.destroyed) Send(c, "OnDestroy");
+            go.destroyed = true;
+            foreach (var c in go.components) c.destroyed = true;
+        }
+        /// <summary>Drops destroyed entries from the scene lists (every walk skips them until then).</summary>
+        internal static void Compact() { components.RemoveAll(c => c.destroyed); objects.RemoveAll(g => g.destroyed); }
+
+        internal static List<Object> FindAll(Type t)
+        {
+            var l = new List<Object>();
+            if (t == typeof(GameObject)) { foreach (var go in objects) if (go.activeInHierarchy) l.Add(go); }
+            else foreach (var c in components) if (t.IsInstanceOfType(c) && Live(c)) l.Add(c);
+            return l;
+        }
+        #endregion
+
+        #region Coroutines
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string byName)
+        {
+            if (routine == null) throw new NullReferenceException("routine is null");
+            var co = new Coroutine { owner = owner, routine = routine, byName = byName };
+            if (!owner.go.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+                co.done = true;
+                return co;
+            }
+            coroutines.Add(co);
+            Step(co);
+            return co;
+        }
+
+        static void Step(Coroutine co)
+        {
+            try
+            {
+                if (!co.routine.MoveNext()) { co.done = true; return; }
+            }
+            catch (Exception e) { co.done = true; LogException(e); return; }
+            var y = co.routine.Current;
+            co.wait = y; co.waitFrame = Time.frameCount + (inEndPass && y is WaitForEndOfFrame ? 1 : 0);
+            if (y is WaitForSeconds w) co.waitUntil = Time.time + w.seconds;
+            else if (y is IEnumerator e) co.wait = co.child = StartCoroutine(co.owner, e, null);
+        }
+
+        static bool Ready(Coroutine co, bool endOfFrame)
+        {
+            if (co.wait is WaitForEndOfFrame) return endOfFrame && Time.frameCount >= co.waitFrame;
+            if (endOfFrame) return false;
+            if (co.wait is Coroutine c) return c.done;
+            if (co.wait is AsyncOperation op) return op.isDone;
+            return Time.frameCount > co.waitFrame && (!(co.wait is WaitForSeconds) || Time.time >= co.waitUntil);
+        }
+
+        /// <summary>Resumes every coroutine whose wait is over; a parent resumes in the frame its child ends.</summary>
+        static bool inEndPass;
+        static void RunCoroutines(bool endOfFrame)
+        {
+            inEndPass = endOfFrame;
+            for (bool any = true; any;)
+            {
+                any = false;
+                foreach (var co in coroutines.ToArray())
+                    if (!co.done && Object.Alive(co.owner) && Ready(co, endOfFrame)) { Step(co); any = true; }
+                coroutines.RemoveAll(co => co.done || !Object.Alive(co.owner));
+            }
+            inEndPass = false;
+        }
+        #endregion
+
+        #region Scene loading (Application)
+        internal static AsyncOperation RequestLoad(string scene, bool additive)
+        {
+            var op = new AsyncOperation { scene = scene, additive = additive };
+            loads.Add(op);
+            return op;
+        }
+        #endregion
+    }
+}

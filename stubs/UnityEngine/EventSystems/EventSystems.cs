@@ -1,0 +1,41 @@
+// Stand-in for the Unity engine (UnityEngine.EventSystems): EventSystem, event data and the pointer handler interfaces
+// (the host sends the events itself). Not the real engine.
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive() => isActiveAndEnabled;
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        /// <summary>The last EventSystem enabled.</summary>
+        public static EventSystem current { get; set; }
+        void OnEnable() => current = this;
+        void OnDisable() { if (current == this) current = null; }
+    }
+
+    public class BaseEventData
+    {
+        protected EventSystem m_EventSystem;
+        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public Vector2 position, delta, pressPosition;
+        public InputButton button;
+        public int pointerId = -1;
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+}
