@@ -9,6 +9,7 @@ namespace UnityEngine
     {
         internal GameObject go;
         internal bool awoken, enableSent, started;
+        internal Action update, lateUpdate;
 
         public GameObject gameObject { get => go; internal set => go = value; }
         public Transform transform => go.transform;

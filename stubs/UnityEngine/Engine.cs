@@ -11,6 +11,8 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();      // scene objects, creation order
         internal static readonly List<Component> components = new List<Component>();    // their components, creation order
+        static readonly List<Component> unstarted = new List<Component>(), updaters = new List<Component>(),
+            lateUpdaters = new List<Component>(), tickers = new List<Component>();       // subsets of components
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
         static readonly List<(Object obj, float at)> destroyQueue = new List<(Object, float)>();
@@ -53,6 +55,7 @@ namespace UnityEngine
             try { build(); }
             finally { building--; }
             if (building > 0) return;
+            Compact();
             var list = new GameObject[pendingWake.Count];
             pendingWake.CopyTo(list);
             pendingWake.Clear();
@@ -67,13 +70,12 @@ namespace UnityEngine
         {
             root.transform.SetParentInternal(null, false);
             MarkAsset(root);
+            if (building == 0) Compact();
         }
         internal static void MarkAsset(GameObject go)
         {
             go.isAsset = true;
-            objects.Remove(go);
             pendingWake.Remove(go);
-            foreach (var c in go.components) components.Remove(c);
             foreach (var ch in go.transform.children) MarkAsset(ch.gameObject);
         }
 
@@ -81,13 +83,19 @@ namespace UnityEngine
         public static void Frame(float deltaTime)
         {
             Time.Advance(deltaTime);
-            foreach (var c in components.ToArray())
-                if (!c.started && c.awoken && c.IsEnabled && Live(c))
-                {
-                    c.started = true;
-                    if (Send(c, "Start") is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, null);
-                }
-            Each("Update");
+            for (int i = 0, n = unstarted.Count; i < n; i++)
+            {
+                var c = unstarted[i];
+                if (c.started || !c.awoken || !c.IsEnabled || !Live(c)) continue;
+                c.started = true;
+                if (Send(c, "Start") is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, null);
+            }
+            unstarted.RemoveAll(c => c.started || c.destroyed);
+            for (int i = 0, n = updaters.Count; i < n; i++)
+            {
+                var c = updaters[i];
+                if (c.started && c.IsEnabled && Live(c)) Guard(c.update);
+            }
             RunCoroutines(false);
             foreach (var i in invokes.ToArray())
             {
@@ -96,10 +104,14 @@ namespace UnityEngine
                 if (i.rate < 0f) invokes.Remove(i); else i.due += Mathf.Max(i.rate, 1e-4f);
                 Send(i.owner, i.method);
             }
-            foreach (var c in components.ToArray())
-                if (c.IsEnabled && Live(c)) Guard(c.EngineUpdate);
+            for (int i = 0, n = tickers.Count; i < n; i++)
+                if (tickers[i].IsEnabled && Live(tickers[i])) Guard(tickers[i].EngineUpdate);
             Guard(() => SystemsUpdate?.Invoke());
-            Each("LateUpdate");
+            for (int i = 0, n = lateUpdaters.Count; i < n; i++)
+            {
+                var c = lateUpdaters[i];
+                if (c.started && c.IsEnabled && Live(c)) Guard(c.lateUpdate);
+            }
             RunCoroutines(true);
             for (bool any = true; any;)
             {
@@ -122,7 +134,8 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
-            objects.Clear(); components.Clear(); coroutines.Clear(); invokes.Clear();
+            objects.Clear(); coroutines.Clear(); invokes.Clear();
+            foreach (var l in Lists) l.Clear();
             destroyQueue.Clear(); loads.Clear(); pendingWake.Clear();
             building = 0; LoadedScene = "";
             Time.Reset(); Input.Reset(); Screen.Reset(); PlayerPrefs.DropCache();
@@ -176,6 +189,21 @@ namespace UnityEngine
                 if (c.started && c.IsEnabled && Live(c)) Send(c, message, args);
         }
 
+        /// <summary>A bound call of the component's parameterless void method, or null.</summary>
+        static Action Bind(Component c, string name)
+        {
+            foreach (var x in Methods(c.GetType(), name))
+                if (x.n == 0) return x.m.ReturnType == typeof(void) ? (Action)x.m.CreateDelegate(typeof(Action), c) : () => Send(c, name);
+            return null;
+        }
+        static readonly Dictionary<Type, bool> ticks = new Dictionary<Type, bool>();
+        static bool Ticks(Type t)
+        {
+            if (!ticks.TryGetValue(t, out bool v))
+                ticks[t] = v = t.GetMethod("EngineUpdate", BindingFlags.Instance | BindingFlags.NonPublic).DeclaringType != typeof(Component);
+            return v;
+        }
+
         #endregion
 
         #region Lifecycle
@@ -184,11 +212,22 @@ namespace UnityEngine
 
         internal static bool Live(Component c) => !c.destroyed && !c.go.isAsset && c.go.activeInHierarchy;
 
+        static IEnumerable<List<Component>> Lists => new[] { components, unstarted, updaters, lateUpdaters, tickers };
+        static void Track(Component c)
+        {
+            components.Add(c);
+            if (c is Transform) return;
+            unstarted.Add(c);
+            if ((c.update = Bind(c, "Update")) != null) updaters.Add(c);
+            if ((c.lateUpdate = Bind(c, "LateUpdate")) != null) lateUpdaters.Add(c);
+            if (Ticks(c.GetType())) tickers.Add(c);
+        }
+
         internal static void Register(GameObject go)
         {
             if (go.isAsset) return;
             objects.Add(go);
-            components.AddRange(go.components);
+            foreach (var c in go.components) Track(c);
             if (building > 0) pendingWake.Add(go);
         }
         internal static void ReplaceComponent(Component old, Component now)
@@ -199,7 +238,7 @@ namespace UnityEngine
         internal static void ComponentAdded(Component c)
         {
             if (c.go.isAsset) return;
-            components.Add(c);
+            Track(c);
             if (building > 0) pendingWake.Add(c.go);
             else if (c.go.activeInHierarchy) Wake(c);
         }
@@ -230,12 +269,14 @@ namespace UnityEngine
         /// <summary>An object stopped being active in the hierarchy: OnDisable and stop its coroutines.</summary>
         internal static void Deactivate(GameObject go)
         {
+            Disable(go);
+            foreach (var co in coroutines) if (!co.owner.go.activeInHierarchy) co.Stop();
+        }
+        static void Disable(GameObject go)
+        {
             foreach (var c in go.components.ToArray())
-            {
                 if (c.enableSent) { c.enableSent = false; Send(c, "OnDisable"); }
-                if (c is MonoBehaviour) foreach (var co in coroutines) if (co.owner == c) co.Stop();
-            }
-            foreach (var ch in go.transform.children.ToArray()) if (ch.gameObject.active) Deactivate(ch.gameObject);
+            foreach (var ch in go.transform.children.ToArray()) if (ch.gameObject.active) Disable(ch.gameObject);
         }
 
         internal static void QueueDestroy(Object o, float t) => destroyQueue.Add((o, Time.time + t));
@@ -268,12 +309,16 @@ namespace UnityEngine
             foreach (var c in go.components) c.destroyed = true;
         }
         /// <summary>Drops destroyed entries from the scene lists (every walk skips them until then).</summary>
-        internal static void Compact() { components.RemoveAll(c => c.destroyed); objects.RemoveAll(g => g.destroyed); }
+        internal static void Compact()
+        {
+            foreach (var l in Lists) l.RemoveAll(c => c.destroyed || c.go.isAsset);
+            objects.RemoveAll(g => g.destroyed || g.isAsset);
+        }
 
         internal static List<Object> FindAll(Type t)
         {
             var l = new List<Object>();
-            if (t == typeof(GameObject)) { foreach (var go in objects) if (go.activeInHierarchy) l.Add(go); }
+            if (t == typeof(GameObject)) { foreach (var go in objects) if (go.activeInHierarchy && !go.isAsset) l.Add(go); }
             else foreach (var c in components) if (t.IsInstanceOfType(c) && Live(c)) l.Add(c);
             return l;
         }

@@ -107,7 +107,7 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             foreach (var go in Engine.objects)
-                if (!go.destroyed && go.activeInHierarchy && go.objName == name) return go;
+                if (go.activeInHierarchy && !go.isAsset && go.objName == name) return go;
             return null;
         }
     }

@@ -49,7 +49,7 @@ namespace UnityEngine
             {   // a plain asset (material, clip...): field-by-field copy
                 var copy = (Object)RuntimeHelpers.GetUninitializedObject(original.GetType());
                 map[original] = copy;
-                CopyFields(original, copy, original.GetType(), typeof(object), map);
+                CopyFields(original, copy, original.GetType(), map);
                 copy.id = ++nextId; copy.destroyed = false; copy.objName = original.objName + "(Clone)";
                 return copy;
             }
@@ -81,7 +81,7 @@ namespace UnityEngine
             foreach (var (s, d) in pairs)
             {
                 if (s is Behaviour sb) ((Behaviour)d).enabledField = sb.enabledField;
-                CopyFields(s, d, s.GetType(), typeof(Component), map);
+                CopyFields(s, d, s.GetType(), map);
             }
             foreach (var (s, d) in pairs) d.OnCloned(s);
             // 3. place it, then bring it to life
@@ -94,24 +94,23 @@ namespace UnityEngine
         }
 
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
-        /// <summary>All instance fields declared from <paramref name="t"/> down to (excluding) <paramref name="stop"/>
-        /// and the engine's own base classes.</summary>
-        static FieldInfo[] Fields(Type t, Type stop)
+        /// <summary>All instance fields of <paramref name="t"/> and its base classes, except the engine core's own.</summary>
+        static FieldInfo[] Fields(Type t)
         {
             if (fieldCache.TryGetValue(t, out var fs)) return fs;
             var list = new List<FieldInfo>();
-            for (var k = t; k != null && k != stop && !Engine.IsCoreType(k); k = k.BaseType)
+            for (var k = t; k != null && !Engine.IsCoreType(k); k = k.BaseType)
                 list.AddRange(k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
             return fieldCache[t] = list.ToArray();
         }
 
-        static void CopyFields(object src, object dst, Type t, Type stop, Dictionary<object, object> map)
+        static void CopyFields(object src, object dst, Type t, Dictionary<object, object> map)
         {
-            foreach (var f in Fields(t, stop))
+            foreach (var f in Fields(t))
             {
                 object v = f.GetValue(src);
-                // Unity can't serialize dictionaries, sets, queues...: a copy keeps the fresh one its initializer made
-                if (v != null && v.GetType().Namespace == "System.Collections.Generic" && !(v is IList) && f.GetValue(dst) != null) continue;
+                // Unity doesn't serialize delegates, dictionaries, sets...: a copy keeps what its initializer made
+                if (v is Delegate || v != null && v.GetType().Namespace == "System.Collections.Generic" && !(v is IList) && f.GetValue(dst) != null) continue;
                 f.SetValue(dst, CopyValue(v, map));
             }
         }
@@ -121,7 +120,7 @@ namespace UnityEngine
         internal static void FillSerialized(object o, int depth = 0)
         {
             if (depth > 7) return;
-            foreach (var f in Fields(o.GetType(), null))
+            foreach (var f in Fields(o.GetType()))
             {
                 if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(o) != null) continue;
                 Type t = f.FieldType;
@@ -141,15 +140,15 @@ namespace UnityEngine
         {
             if (v == null) return null;
             var t = v.GetType();
-            if (t.IsPrimitive || t.IsEnum || v is string || v is Delegate) return v;
+            if (t.IsPrimitive || t.IsEnum || v is string) return v;
             if (v is Object u) return map.TryGetValue(u, out var m) ? m : u;
             if (t.IsValueType)
             {   // structs holding references are copied field by field; plain ones by value
                 if (!deepStruct.TryGetValue(t, out bool deep))
-                    deepStruct[t] = deep = Array.Exists(Fields(t, null), f => !f.FieldType.IsPrimitive && !f.FieldType.IsEnum);
+                    deepStruct[t] = deep = Array.Exists(Fields(t), f => !f.FieldType.IsPrimitive && !f.FieldType.IsEnum);
                 if (!deep) return v;
                 object box = RuntimeHelpers.GetUninitializedObject(t);
-                CopyFields(v, box, t, null, map);
+                CopyFields(v, box, t, map);
                 return box;
             }
             if (map.TryGetValue(v, out var done)) return done;
@@ -171,7 +170,7 @@ namespace UnityEngine
             {
                 object n = RuntimeHelpers.GetUninitializedObject(t);
                 map[v] = n;
-                CopyFields(v, n, t, null, map);
+                CopyFields(v, n, t, map);
                 return n;
             }
             return v;
@@ -181,7 +180,7 @@ namespace UnityEngine
         #region Destroy / Find
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) { if (Alive(obj)) Engine.QueueDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (Alive(obj)) { Engine.DestroyNow(obj); Engine.Compact(); } }
+        public static void DestroyImmediate(Object obj) { if (Alive(obj)) Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
