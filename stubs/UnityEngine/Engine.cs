@@ -356,10 +356,10 @@ namespace UnityEngine
         static bool Ready(Coroutine co, bool endOfFrame)
         {
             if (co.wait is WaitForEndOfFrame) return endOfFrame && Time.frameCount >= co.waitFrame;
-            if (endOfFrame) return false;
+            if (endOfFrame || co.waitFrame >= Time.frameCount) return false;   // at most one resume a frame
             if (co.wait is Coroutine c) return c.done;
             if (co.wait is AsyncOperation op) return op.isDone;
-            return Time.frameCount > co.waitFrame && (!(co.wait is WaitForSeconds) || Time.time >= co.waitUntil);
+            return !(co.wait is WaitForSeconds) || Time.time >= co.waitUntil;
         }
 
         /// <summary>Resumes every coroutine whose wait is over; a parent resumes in the frame its child ends.</summary>
