@@ -6,7 +6,7 @@ public class CameraRegister : MonoBehaviour
 
 	#region Lyfe
 	/// <summary>
-	/// Needs CameraManager.Instance set before this Awake, and a Camera here.
+	/// Needs CameraAndGUIManager.Instance set before this Awake, and a Camera here.
 	/// </summary>
 	private void Awake()
 	{

@@ -6,7 +6,7 @@ public class CanvasRegister : MonoBehaviour
 
     #region Lyfe
     /// <summary>
-    /// Needs GUIManager.Instance set before this Awake, and a Canvas here.
+    /// Needs CameraAndGUIManager.Instance set before this Awake, and a Canvas here.
     /// </summary>
     private void Awake()
     {
