@@ -32,9 +32,9 @@ namespace UnityEngine
 
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
+    [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
-        void Awake() => gameObject.UseRectTransform();
         public RenderMode renderMode;
         public Camera worldCamera;
         public float planeDistance = 100f;

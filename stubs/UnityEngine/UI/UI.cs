@@ -6,13 +6,13 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    /// <summary>A graphic's object has a RectTransform (made at the latest by Awake or by reading rectTransform).</summary>
+    /// <summary>A graphic's object has a RectTransform, made when the graphic is added.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
         public RectTransform rectTransform { get { gameObject.UseRectTransform(); return (RectTransform)transform; } }
-        void Awake() => gameObject.UseRectTransform();
     }
 
     public abstract class MaskableGraphic : Graphic { }
