@@ -146,7 +146,8 @@ public static class HostGame
             h.OnPointerClick(Pointer(Vector2.zero));
         if (handlers.Length > 0)
             return true;
-        if (go.GetComponent<Collider>() == null)
+        Collider collider = go.GetComponent<Collider>();
+        if (collider == null || !collider.enabled)
             return false;
         foreach (MonoBehaviour behaviour in go.GetComponents<MonoBehaviour>())
             Engine.SendMessageTo(behaviour, "OnMouseUp");

@@ -24,24 +24,21 @@ public class CameraAndGUIManager : MonoBehaviour
     #endregion
 
     private readonly List<KeyValuePair<Object, AppState>> entries = new List<KeyValuePair<Object, AppState>>();
-    private AppState shownAppState;
 
     public void RegisterContainer(SceneCamerasAndCanvasesContainer container, AppState appState) { Register(container, appState); }
     public void RegisterCamera(Camera camera, AppState appState) { Register(camera, appState); }
     public void RegisterCanvas(Canvas canvas, AppState appState) { Register(canvas, appState); }
 
     /// <summary>
-    /// An entry registered while another state is shown starts hidden.
+    /// An entry stays as its scene built it until the next state change, which follows every load.
     /// </summary>
     void Register(Object entry, AppState appState)
     {
         entries.Add(new KeyValuePair<Object, AppState>(entry, appState));
-        SetActive(entry, appState == shownAppState);
     }
 
     public void ShowAppState(AppState appState)
     {
-        shownAppState = appState;
         entries.RemoveAll(e => !e.Key);
         foreach (var entry in entries)
             SetActive(entry.Key, entry.Value == appState);

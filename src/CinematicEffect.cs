@@ -1,14 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// An effect a cutscene fires: shows its object and plays every particle system beneath it.
+/// An effect a cutscene fires: plays every particle system on its object and beneath it.
 /// </summary>
 public class CinematicEffect : MonoBehaviour
 {
     public void TriggerEffect()
     {
-        gameObject.SetActive(true);
-        foreach (ParticleSystem particles in GetComponentsInChildren<ParticleSystem>(true))
+        foreach (ParticleSystem particles in GetComponentsInChildren<ParticleSystem>())
             particles.Play();
     }
 }

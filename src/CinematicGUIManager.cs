@@ -5,8 +5,10 @@ using UnityEngine;
 /// </summary>
 public class CinematicGUIManager : MonoBehaviour
 {
+    #region singleton
     private static CinematicGUIManager instance;
     public static CinematicGUIManager Instance { get { return instance; } }
+    #endregion
 
     public Transform topBar;
     public Transform bottomBar;

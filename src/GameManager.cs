@@ -69,7 +69,7 @@ public class GameManager : MonoBehaviour
         previousAppState = currentAppState;
         currentAppState = state;
         CameraAndGUIManager.Instance.ShowAppState(state);
-        if (AudioController.Instance)
+        if (SceneLoader.Instance.IsAudioSceneLoaded)
             AudioController.Instance.InitAudioList(state);
 
         switch (state)

@@ -2,8 +2,9 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Slides the legal container in with one policy's panel, or out again. Sits beside the
-/// CharacterSetSelectionManager, whose legalControllerInTransition stays true while it moves.
+/// Shows the legal container, sliding in with one policy's panel, or slides it out and hides it.
+/// Sits beside the CharacterSetSelectionManager, whose legalControllerInTransition stays true
+/// while it moves.
 /// </summary>
 public class LegalController : MonoBehaviour
 {
@@ -30,6 +31,7 @@ public class LegalController : MonoBehaviour
         for (int i = 0; i < policyPanels.Length; i++)
             policyPanels[i].SetActive(i == (int)policyType);
         isShown = true;
+        container.gameObject.SetActive(true);
         Slide(shownLocalPosition);
     }
 
@@ -54,5 +56,6 @@ public class LegalController : MonoBehaviour
         Go.killAllTweensWithTarget(container);
         yield return StartCoroutine(Go.to(container, slideDuration, new GoTweenConfig().localPosition(target, false).setEaseType(GoEaseType.SineInOut)).waitForCompletion());
         manager.legalControllerInTransition = false;
+        container.gameObject.SetActive(isShown);
     }
 }

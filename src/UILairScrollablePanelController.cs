@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// The conflict machine's touch panel. While held, worldDelta is this frame's horizontal drag in
 /// world units; OnRelease fires on every release, then OnPress if the pointer hardly moved (a tap).
 /// </summary>
-public class UILairScrollablePanelController : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+public class UILairScrollablePanelController : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUpHandler
 {
     public event Action OnPress;
     public event Action OnRelease;
@@ -23,15 +23,20 @@ public class UILairScrollablePanelController : MonoBehaviour, IPointerDownHandle
     /// </summary>
     public float tapDistance = 10f;
 
-    private Vector3 pressPosition;
-    private Vector3 lastPosition;
+    private Vector2 pressPosition;
 
     public void OnPointerDown(PointerEventData eventData)
     {
         if (!isInteractable)
             return;
         isPressed = true;
-        pressPosition = lastPosition = Input.mousePosition;
+        pressPosition = eventData.position;
+    }
+
+    public void OnDrag(PointerEventData eventData)
+    {
+        if (isPressed)
+            worldDelta += new Vector3(eventData.delta.x / Screen.width * worldUnitsPerScreenWidth, 0f, 0f);
     }
 
     public void OnPointerUp(PointerEventData eventData)
@@ -42,16 +47,15 @@ public class UILairScrollablePanelController : MonoBehaviour, IPointerDownHandle
         worldDelta = Vector3.zero;
         if (OnRelease != null)
             OnRelease();
-        if (isInteractable && (Input.mousePosition - pressPosition).magnitude <= tapDistance && OnPress != null)
+        if (isInteractable && (eventData.position - pressPosition).magnitude <= tapDistance && OnPress != null)
             OnPress();
     }
 
-    void Update()
+    /// <summary>
+    /// The drag is read in Update, so it is cleared once this frame is over.
+    /// </summary>
+    void LateUpdate()
     {
-        if (!isPressed)
-            return;
-        Vector3 position = Input.mousePosition;
-        worldDelta = new Vector3((position.x - lastPosition.x) / Screen.width * worldUnitsPerScreenWidth, 0f, 0f);
-        lastPosition = position;
+        worldDelta = Vector3.zero;
     }
 }

@@ -122,7 +122,7 @@ namespace UnityEngine
             if (depth > 7) return;
             foreach (var f in Fields(o.GetType()))
             {
-                if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(o) != null) continue;
+                if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.GetValue(o) != null) continue;
                 Type t = f.FieldType;
                 object v = t == typeof(string) ? "" :
                     t.IsArray && t.GetArrayRank() == 1 ? Array.CreateInstance(t.GetElementType(), 0) :

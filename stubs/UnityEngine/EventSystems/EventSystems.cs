@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.EventSystems): EventSystem, event data and the pointer handler interfaces
+// Stand-in for the Unity engine (UnityEngine.EventSystems): EventSystem, event data, the pointer handler interfaces and EventTrigger
 // (the host sends the events itself). Not the real engine.
 
 namespace UnityEngine.EventSystems
@@ -29,6 +29,19 @@ namespace UnityEngine.EventSystems
         public InputButton button;
         public int pointerId = -1;
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+    }
+
+    public enum EventTriggerType { PointerDown = 2, PointerUp = 3 }
+
+    /// <summary>Calls the callbacks of its entries whose eventID matches the pointer event received.</summary>
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+    {
+        [System.Serializable] public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+        [System.Serializable] public class Entry { public EventTriggerType eventID; public TriggerEvent callback = new TriggerEvent(); }
+        public System.Collections.Generic.List<Entry> triggers = new System.Collections.Generic.List<Entry>();
+        void Execute(EventTriggerType id, BaseEventData data) { foreach (Entry e in triggers) if (e.eventID == id) e.callback.Invoke(data); }
+        public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
+        public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
     }
 
     public interface IEventSystemHandler { }
