@@ -151,11 +151,13 @@ public class BlockingHero : ContentElement
 	public override void RegisterActionMethods(LevelContent levelContent)
 	{
 		levelContent.RegisterDoReset(DoReset);
+		solidObstacleChild.RegisterActionMethods(levelContent);
 	}
 
 	public override void UnregisterActionMethods(LevelContent levelContent)
 	{
 		levelContent.UnregisterDoReset(DoReset);
+		solidObstacleChild.UnregisterActionMethods(levelContent);
 	}
 
 	#endregion

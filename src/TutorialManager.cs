@@ -265,6 +265,7 @@ public class TutorialManager : MonoBehaviour
             notificationArrowAttackButton.gameObject.SetActive(false);
 
             PersistedData.Instance.TutorialCL2AttackShown = true;
+            LevelManager.Instance.UnRegisterOnCL2Enter(ShowTutorialCL2Attack);
 
             // Ends the SwitchSpaceBarImage loop, which then hides the image.
             animateSpaceBar = false;

@@ -5,19 +5,6 @@ using static SceneKit;
 /// <summary>Jobs 3 and 6 (outro): the intro staged from ConflictManager, the outros, each ending in its app state.</summary>
 public class CinematicTests
 {
-    // INTERIM until MainBaked exists: the cars the cinematic hands over to.
-    static void FakeLevelManager()
-    {
-        GameObject go = Obj("LevelManager");
-        go.SetActive(false);
-        GameObject player = Obj("PlayerCar", go.transform), villain = Obj("VillainCar", go.transform);
-        Add<LevelManager>(go, "boostPadMesh", new Mesh(),
-            "playerCar", Add<PlayerCar>(player, "carTransform", player.transform, "characterManager", Add<CharacterManager>(player)),
-            "villainCar", Add<VillainCar>(villain, "carTransform", villain.transform, "directionTransform", villain.transform, "characterManager", Add<CharacterManager>(villain)));
-        go.SetActive(true);
-        Object.DontDestroyOnLoad(go);
-    }
-
     static bool[] Shown(GameObject[] objects)
     {
         return System.Array.ConvertAll(objects, o => o.activeSelf);
@@ -27,7 +14,6 @@ public class CinematicTests
     static CinematicManager StartIntro()
     {
         TestGame.Boot();
-        FakeLevelManager();
         TestGame.Run("wait 1", "click EnterGame", "wait 1.5");
         return CinematicManager.Instance;
     }
@@ -80,7 +66,6 @@ public class CinematicTests
     public void AVillainsIceCreamHeistOnTheBeachStagesItsOwnBlockAndProps()
     {
         TestGame.Boot();
-        FakeLevelManager();
         TestGame.Run("wait 1");
         ConflictManager match = ConflictManager.Instance;
         match.superHero = SuperHero.Robin;

@@ -34,6 +34,13 @@ public class ConflictMachineTests
         return string.Join(",", HostGame.Find("HoverPlate").transform.Cast<Transform>().Select(t => t.name));
     }
 
+    static void WaitFor(AppState state)
+    {
+        for (int i = 0; i < 120 && GameManager.Instance.CurrentAppState != state; i++)
+            HostGame.Wait(0.5f);
+        Assert.Equal(state, GameManager.Instance.CurrentAppState);
+    }
+
     static void Tap()
     {
         TestGame.Run("press MachinePanel", "release");
@@ -78,7 +85,7 @@ public class ConflictMachineTests
         Assert.Equal("CptCold Piece(Clone),Park Piece(Clone),TreeDestruction Piece(Clone)", Plate());
         Assert.False(HostGame.Find("MachinePanel").GetComponent<UILairScrollablePanelController>().isInteractable);
 
-        TestGame.Run("wait 8");
+        WaitFor(AppState.Cinematic);
         ConflictManager match = ConflictManager.Instance;
         Assert.Equal(SuperHero.Batman, match.superHero);
         Assert.Equal(Villain.CptCold, match.villain);
@@ -86,8 +93,6 @@ public class ConflictMachineTests
         Assert.Equal(ConflictType.TreeDestruction, match.conflictType);
         Assert.False(match.playingAsVillain);
         Assert.Contains(MMFlurry.Events, e => e.Name == "EnteringGame" && e.Values["RandomMission"] == "False");
-        TestGame.Run("wait 2");
-        Assert.Equal(AppState.Cinematic, GameManager.Instance.CurrentAppState);
     }
 
     [Fact]
@@ -100,12 +105,11 @@ public class ConflictMachineTests
         match.conflictType = ConflictType.None;
         TestGame.Run("click MachineRandomizeButton", "wait 5");
         Assert.Null(HostGame.Find("MachineBackButton"));
-        TestGame.Run("wait 20");
+        WaitFor(AppState.Game);
         Assert.Equal(Villain.Catwoman, match.villain);
         Assert.Equal(LocationType.City, match.location);
         Assert.Equal(ConflictType.BankRobbery, match.conflictType);
         Assert.Contains(MMFlurry.Events, e => e.Name == "EnteringGame" && e.Values["RandomMission"] == "True");
-        Assert.Equal(AppState.Cinematic, GameManager.Instance.CurrentAppState);
     }
 
     [Fact]

@@ -134,4 +134,27 @@ public class StartAndAudioTests
         Assert.Equal("music_city_loop", inGame.CurrentClip);
         Assert.True(inGame.IsPlaying);
     }
+
+    [Fact]
+    public void PauseFreezesTimeAndHomeGoesThroughLoadingToTheLair()
+    {
+        TestGame.Boot();
+        PersistedData.Instance.TutorialCL1DrivingShown = true;
+        TestGame.Run("wait 3", "click EnterGame", "wait 10");
+        Assert.Equal(AppState.Game, GameManager.Instance.CurrentAppState);
+
+        Assert.True(HostGame.Click("PauseButton"));
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(HostGame.Click("ResumeButton"));
+        Assert.Equal(1f, Time.timeScale);
+
+        TestGame.Run("click PauseButton", "click HomeButton");
+        Assert.Equal(1f, Time.timeScale);
+        while (GameManager.Instance.CurrentAppState == AppState.Game)
+            HostGame.Wait(HostGame.FrameTime);
+        Assert.Equal(AppState.Loading, GameManager.Instance.CurrentAppState);
+        HostGame.Wait(3f);
+        Assert.Equal(AppState.Lair, GameManager.Instance.CurrentAppState);
+        Assert.True(Playlist(AudioController.controllerMusicLair).IsPlaying);
+    }
 }

@@ -31,7 +31,11 @@ public static class CinematicsScene
         {
             blocks[i] = Obj(locations[i] + " Cinematic Block", blockRoot.transform);
             Add<LevelSegment>(blocks[i], "hook", Obj("Hook", blocks[i].transform, new Vector3(0f, 0f, 60f)).transform);
-            Obj(locations[i] + " Road", blocks[i].transform);
+            // The chase starts on this road: ground from local z -60 (under the car) to the hook.
+            GameObject road = Obj(locations[i] + " Road", blocks[i].transform);
+            road.layer = LayerManager.layerGround;
+            road.AddComponent<Ramp>();
+            Add<BoxCollider>(road, "center", new Vector3(0f, -0.5f, 0f), "size", new Vector3(8f, 1f, 120f));
             banks[i] = Obj(locations[i] + " Bank", blocks[i].transform, new Vector3(12f, 0f, 20f));
             notBanks[i] = Obj(locations[i] + " Not Bank", blocks[i].transform, new Vector3(12f, 0f, 20f));
             blocks[i].SetActive(false);

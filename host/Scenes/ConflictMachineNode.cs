@@ -6,13 +6,12 @@ using static SceneKit;
 /// <summary>The lair's conflict machine node, built under the stage the Lair scene gives it.</summary>
 public static class ConflictMachineNode
 {
-    static readonly Shader Standard = Shader.Find("Standard");
-
     public static void Build(Transform stage)
     {
-        Material holo = new Material(Standard) { name = "Holo" };
-        Material holoFrame = new Material(Standard) { name = "HoloFrame" };
-        Material locked = new Material(Standard) { name = "Locked" };
+        Shader standard = Shader.Find("Standard");
+        Material holo = new Material(standard) { name = "Holo" };
+        Material holoFrame = new Material(standard) { name = "HoloFrame" };
+        Material locked = new Material(standard) { name = "Locked" };
 
         GameObject machine = Obj("ConflictMachine", stage, new Vector3(6f, 0f, 4f));
         Add<BoxCollider>(machine, "size", new Vector3(3f, 3f, 3f));
@@ -32,7 +31,7 @@ public static class ConflictMachineNode
         Renderer(plate, holoFrame);
         GameObject launch = Obj("LaunchButton", machine.transform, new Vector3(1.5f, -2f, 1f));
         GameObject launchTop = Obj("LaunchButtonTop", launch.transform, new Vector3(0f, 0.6f, 0f));
-        Renderer(launchTop, new Material(Standard));
+        Renderer(launchTop, new Material(standard));
 
         // The machine's screen: shown while the activity is.
         GameObject screen = Ui("ConflictMachineScreen", null);

@@ -198,7 +198,7 @@ public static class MainBakedScene
             "attackButton", attackMesh, "ammoIconImage", Img("AttackAmmoIcon", attackContainer.transform),
             "cooldownImage", Img("AttackCooldown", attackContainer.transform), "ammoSprites", Sprites("AttackAmmo", 6),
             "showHideCurve", Rise(), "buttonPressCurve", Bump(), "buttonFlashCurve", Bump(),
-            "buttonColors", new[] { Color.red, Color.white, Color.yellow, Color.white });
+            "buttonColors", new[] { Color.red, Color.white, Color.blue, Color.white });
 
         Transform steeringGUI = Ui("SteeringWheelGUI", canvasTransform).transform;
         GameObject wheel = Ui("SteeringWheel", steeringGUI, 0f, -480f);
@@ -279,8 +279,9 @@ public static class MainBakedScene
         #endregion
 
         #region Developer helpers
-        Obj("HUDFps").AddComponent<HUDFps>();
-        GameObject coneTester = Obj("ConeTester");
+        GameObject helpers = Obj("DeveloperHelpers");
+        helpers.AddComponent<HUDFps>();
+        GameObject coneTester = Obj("ConeTester", helpers.transform);
         Add<ConeTester>(coneTester, "cone", Cone("TestCone", true), "numCones", 10, "useRigidbodes", true);
         coneTester.SetActive(false);
         #endregion
