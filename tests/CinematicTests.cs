@@ -1,6 +1,5 @@
 using UnityEngine;
 using Xunit;
-using static SceneKit;
 
 /// <summary>Jobs 3 and 6 (outro): the intro staged from ConflictManager, the outros, each ending in its app state.</summary>
 public class CinematicTests
@@ -10,10 +9,11 @@ public class CinematicTests
         return System.Array.ConvertAll(objects, o => o.activeSelf);
     }
 
-    /// <summary>Job 2's Enter: Batman against Catwoman, robbing the City's bank.</summary>
+    /// <summary>Job 2's Enter: Batman against Catwoman, robbing the City's bank (steering hint already seen).</summary>
     static CinematicManager StartIntro()
     {
         TestGame.Boot();
+        PersistedData.Instance.TutorialCL1DrivingShown = true;
         TestGame.Run("wait 1", "click EnterGame", "wait 1.5");
         return CinematicManager.Instance;
     }
@@ -37,8 +37,10 @@ public class CinematicTests
         Assert.True(cinematic.bankRobberyDiamond.activeInHierarchy);
         Assert.True(cinematic.catwomansMilkCarton.activeInHierarchy);
 
-        HostGame.Wait(7f);
-        Assert.Equal(AppState.Game, GameManager.Instance.CurrentAppState);
+        HostGame.Wait(2f);
+        Assert.True(cinematic.introSpecificShot10Effects[0].GetComponent<ParticleSystem>().isPlaying);
+        HostGame.Wait(5f);
+        Assert.Contains("state: Game", HostGame.Run("state"));
         Assert.False(cinematic.heroes[0].activeSelf);
         Assert.False(cinematic.villains[1].activeSelf);
     }
@@ -55,6 +57,7 @@ public class CinematicTests
         HostGame.Wait(0.5f);
         Assert.Equal(cut, cinematic.heroAnimators[0].CurrentStateName);
         Assert.Equal(cut, cinematic.villainAnimators[1].CurrentStateName);
+        Assert.True(cinematic.heroChars[0].activeInHierarchy && cinematic.heroCars[0].activeInHierarchy);
         HostGame.Wait(3.2f);
         Assert.True(cinematic.outroBroom.activeSelf);
         HostGame.Wait(1.5f);
@@ -65,6 +68,7 @@ public class CinematicTests
     [Fact]
     public void AVillainsIceCreamHeistOnTheBeachStagesItsOwnBlockAndProps()
     {
+        // Saved Robin and Bane; the lair's conflict machine sets the match and goes through loading.
         TestGame.Boot();
         TestGame.Run("wait 1");
         ConflictManager match = ConflictManager.Instance;
@@ -74,6 +78,7 @@ public class CinematicTests
         match.conflictType = ConflictType.IceCreamHeist;
         match.playingAsVillain = true;
         PersistedData.Instance.StartHeroHasBeenChosen = true;
+        UnlockManager.Instance.UnlockMicrofigPair(MicrofigPair.Robin_Bane);
         GameManager.Instance.ChangeAppState(AppState.Loading);
         TestGame.Run("wait 1.5");
 

@@ -32,6 +32,7 @@ public class ShowdownAndRewardTests
         // Ammo is cleared each frame until the showdown begins, so what is left is the showdown's gift.
         WaitFor(() => { bool entered = ChaseCamera.Instance.transitionState == ChaseCamera.TransitionState.CoreLoop2; if (!entered) Level.AmmoCount = 0; return entered; }, 90f);
         int ammo = Level.AmmoCount;
+        Assert.Equal(Level.villainCar.minZ, Level.villainCar.carTransform.position.z, 3);
         WaitFor(() => Level.gameState == GameState.Showdown, 5f);
         return ammo;
     }

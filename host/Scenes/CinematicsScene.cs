@@ -55,15 +55,15 @@ public static class CinematicsScene
         GameObject[] villainChars = new GameObject[3], villainCars = new GameObject[3], villainProps = new GameObject[3];
         Animator[] heroAnimators =
         {
-            Rig(root, "Batman", "Batmobile", "Batarang", Controller("Batman", new BatmanShowBatarang(), new HideBatmanCharAndCar(), true), 0, heroChars, heroCars, heroProps),
-            Rig(root, "Robin", "Robin Car", "Grappling Hook", Controller("Robin", new RobinShowGrapplingHook(), new HideRobinCharAndCar(), true), 1, heroChars, heroCars, heroProps),
-            Rig(root, "The Flash", "Flash Car", "Energy Drink", Controller("The Flash", new TheFlashShowEnergyDrink(), new HideTheFlashCharAndCar(), true), 2, heroChars, heroCars, heroProps),
+            Rig(root, "Batman", "Batmobile", "Batarang", Controller("Batman", new BatmanShowBatarang(), new HideBatmanCharAndCar()), 0, heroChars, heroCars, heroProps),
+            Rig(root, "Robin", "Robin Car", "Grappling Hook", Controller("Robin", new RobinShowGrapplingHook(), new HideRobinCharAndCar()), 1, heroChars, heroCars, heroProps),
+            Rig(root, "The Flash", "Flash Car", "Energy Drink", Controller("The Flash", new TheFlashShowEnergyDrink(), new HideTheFlashCharAndCar()), 2, heroChars, heroCars, heroProps),
         };
         Animator[] villainAnimators =
         {
-            Rig(root, "Bane", "Bane Truck", "TNT", Controller("Bane", new BaneShowTNT(), null, false), 0, villainChars, villainCars, villainProps),
-            Rig(root, "Catwoman", "Catwoman Car", "Milk Carton", Controller("Catwoman", new CatwomanShowMilkCarton(), null, false), 1, villainChars, villainCars, villainProps),
-            Rig(root, "Cpt Cold", "Cpt Cold Car", "Ice Ray Gun", Controller("Cpt Cold", new CptColdShowIceRayGun(), null, false), 2, villainChars, villainCars, villainProps),
+            Rig(root, "Bane", "Bane Truck", "TNT", Controller("Bane", new BaneShowTNT(), null), 0, villainChars, villainCars, villainProps),
+            Rig(root, "Catwoman", "Catwoman Car", "Milk Carton", Controller("Catwoman", new CatwomanShowMilkCarton(), null), 1, villainChars, villainCars, villainProps),
+            Rig(root, "Cpt Cold", "Cpt Cold Car", "Ice Ray Gun", Controller("Cpt Cold", new CptColdShowIceRayGun(), null), 2, villainChars, villainCars, villainProps),
         };
 
         Add<CinematicManager>(root,
@@ -132,17 +132,20 @@ public static class CinematicsScene
     }
 
     /// <summary>
-    /// A hero's or villain's controller: the intro shows the prop, then (heroes) hides the cinematic
-    /// character and car as the chase car takes over; the winner shows the prop in its outro.
+    /// A hero's or villain's controller: the intro shows the prop; a hero's character and car are
+    /// off screen while the conflict's shot 10 plays (back when it ends); the winner shows the
+    /// prop in its outro. Villains have no hideCharAndCar.
     /// </summary>
-    static AnimatorControllerStandIn Controller(string name, StateMachineBehaviour showProp, StateMachineBehaviour hideCharAndCar, bool hero)
+    static AnimatorControllerStandIn Controller(string name, StateMachineBehaviour showProp, StateMachineBehaviour hideCharAndCar)
     {
+        bool hero = hideCharAndCar != null;
         AnimatorControllerStandIn c = new AnimatorControllerStandIn(name);
         c.AddState("Idle", 1f, loop: true);
-        c.AddState(Intro, 4f, Intro, Shot70, false, showProp);
-        AnimatorStateStandIn shot70 = c.AddState(Shot70, 3f);
-        if (hideCharAndCar != null)
-            shot70.With(hideCharAndCar);
+        c.AddState(Intro, 2f, Intro, "Intro Shot 10", false, showProp);
+        AnimatorStateStandIn shot10 = c.AddState("Intro Shot 10", 2f, next: Shot70);
+        if (hero)
+            shot10.With(hideCharAndCar);
+        c.AddState(Shot70, 3f);
         c.AddState(HeroWin, 3f, HeroWin).With(hero ? showProp : Sfx("cinematic_impact", 1f));
         c.AddState(VillainWin, 3f, VillainWin).With(hero ? Sfx("cinematic_impact", 1f) : showProp);
         return c;
