@@ -80,6 +80,12 @@ public static class LairScene
         GameObject count = Obj("PiggyBankCount", piggyBank.transform);
         count.AddComponent<RectTransform>();
         Add<LairUIPiggyBankController>(piggyBank, "countText", count.AddComponent<Text>());
+        // The platform lever: pulled to the bottom it swaps the character, and it re-arms back at the top.
+        GameObject leverObject = Obj("PlatformLever", canvas.transform);
+        leverObject.AddComponent<RectTransform>().sizeDelta = new Vector2(100f, 300f);
+        Slider lever = Add<Slider>(leverObject, "direction", Slider.Direction.TopToBottom);
+        LairVehicleController vehicle = stageManager.vehicle;
+        lever.onValueChanged.AddListener(value => vehicle.MoveDownSuperHero(value));
         Add<SceneCamerasAndCanvasesContainer>(Obj("LairCamerasAndCanvases"), "associatedAppState", AppState.Lair,
             "canvasObjects", new object[] { canvas }, "cameras", new object[] { lairCamera });
     }
