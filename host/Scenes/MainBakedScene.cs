@@ -84,7 +84,7 @@ public static class MainBakedScene
         GameObject showdownTrigger = Obj("ShowdownTrigger", showdownContent.transform, new Vector3(0f, 0f, 30f));
         Add<BoxCollider>(showdownTrigger, "isTrigger", true, "center", new Vector3(0f, 2f, 0f), "size", new Vector3(12f, 4f, 2f));
         showdownTrigger.AddComponent<ShowdownTrigger>();
-        LevelContent showdownTriggerContent = Add<LevelContent>(showdownContent, "contentDummies", new Transform[0], "typeOfAdvancedPickups", new PickupType[0]);
+        LevelContent showdownTriggerContent = showdownContent.AddComponent<LevelContent>();
 
         string[] locationNames = { "City", "Beach", "Park", "BatLair" };
         Location[] locations = new Location[4];
@@ -152,7 +152,7 @@ public static class MainBakedScene
             "wobbleTransform", villainWobble, "carSideSwingTransform", villainSwing,
             "directionTransform", Obj("VillainDirection", villainCar.transform, new Vector3(0f, 0.5f, 63f)).transform,
             "villainDistanceCurve", Rise(), "enteringCL2Curve", Rise(), "exitingCL2Curve", Rise(), "wobbleRageCurve", Rise(),
-            "maxZ", 60f, "minZ", 8f, "villainSpeed", 20f, "minCatchUpToTargetZStep", 1f, "catchUpToTargetZStepDenominator", 4f,
+            "maxZ", 60f, "minZ", 8f, "villainSpeed", 20f, "minCatchUpToTargetZStep", 2f, "catchUpToTargetZStepDenominator", 2f,
             "heroFullStopPropAnimators", fullStops, "rageLevelsWobbleNums", new[] { 1f, 2f, 3f });
         #endregion
 
@@ -266,14 +266,13 @@ public static class MainBakedScene
         #region LevelManager
         GameObject levelManager = Obj("LevelManager");
         Add<LevelManager>(levelManager, "playerCar", player, "villainCar", villain, "steeringWheel", steeringWheel,
-            "locations", locations, "cinematicLevelSegments", new LevelSegment[0], "blueprintInContentSpawnRate", 4,
-            "tutorial", new ContentSequence { name = "Tutorial", levelContents = tutorialContents, batmanContent = new LevelContent[0],
-                robinContent = new LevelContent[0], theFlashContent = new LevelContent[0], villainContent = new LevelContent[0] },
+            "locations", locations, "blueprintInContentSpawnRate", 4,
+            "tutorial", new ContentSequence { name = "Tutorial", levelContents = tutorialContents },
             "carAcceleration", 10f, "carSpinDeceleration", 40f, "topSpeed", 30f, "currentTopSpeed", 30f, "targetSpeed", 30f,
             "minBend", 2f, "maxBend", 6f, "minBendStart", 40f, "bendMaterials", new[] { Mat("Bend") },
             "speedBoostDuration", 2f, "boostPadMesh", boostPadMesh, "rampMaxEntryHeight", 0.5f, "speedBoostCurve", Bump(),
             "shakeMagnitudeOnSolidObstacleHit", 0.1f, "showdownTriggerContent", showdownTriggerContent,
-            "studValues", new[] { 10, 50, 100, 250 }, "CL1PreShowdownBaseDuration", 40f, "CL1PostShowdownBaseDuration", 20f,
+            "studValues", new[] { 10, 50, 100, 250 }, "CL1PreShowdownBaseDuration", 30f, "CL1PostShowdownBaseDuration", 15f,
             "speedBoostProgressRateModifier", 2f, "attackButtonGui", attackButtonGUI, "SkyboxMaterial", Mat("Skybox"),
             "skyboxRotationMultiplier", 0.5f);
         #endregion
@@ -348,9 +347,7 @@ public static class MainBakedScene
     {
         ContentSequence[] sequences = new ContentSequence[contents.Length / 2];
         for (int i = 0; i < sequences.Length; i++)
-            sequences[i] = new ContentSequence { name = name + i, levelContents = new[] { contents[2 * i], contents[2 * i + 1] },
-                batmanContent = new LevelContent[0], robinContent = new LevelContent[0], theFlashContent = new LevelContent[0],
-                villainContent = new LevelContent[0] };
+            sequences[i] = new ContentSequence { name = name + i, levelContents = new[] { contents[2 * i], contents[2 * i + 1] } };
         return sequences;
     }
 
