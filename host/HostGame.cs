@@ -40,8 +40,8 @@ public static class HostGame
     public static List<string> Run(string line)
     {
         List<string> output = new List<string>();
-        string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        if (words.Length == 0 || words[0].StartsWith("#"))
+        string[] words = line.Split('#')[0].Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
             return output;
         string arg = words.Length > 1 ? string.Join(" ", words.Skip(1)) : "";
         switch (words[0])
