@@ -10,7 +10,8 @@ public enum PickupType
 {
     Stud,
     Ammo,
-    Blueprint, Cloud
+    Blueprint,
+    Cloud
 }
 
 /// <summary>
