@@ -32,7 +32,8 @@ public static class HostGame
 
     public static void Wait(float seconds)
     {
-        for (int i = 0; i < Mathf.RoundToInt(seconds / FrameTime); i++)
+        int frames = Mathf.RoundToInt(seconds / FrameTime);
+        for (int i = 0; i < frames; i++)
             Engine.Frame(FrameTime);
     }
 
@@ -128,8 +129,7 @@ public static class HostGame
 
     public static GameObject Find(string name)
     {
-        return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
-            .FirstOrDefault(go => go.activeInHierarchy && go.name == name);
+        return GameObject.Find(name);
     }
 
     /// <summary>An interactable Button's onClick, a pointer click handler, or OnMouseUp on a collider.</summary>

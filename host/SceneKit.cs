@@ -20,12 +20,54 @@ public static class SceneKit
         return go;
     }
 
+    /// <summary>A UI object: Obj with its Transform swapped for a RectTransform.</summary>
+    public static GameObject Ui(string name, Transform parent = null, Vector3? localPosition = null)
+    {
+        GameObject go = Obj(name, parent, localPosition);
+        go.AddComponent<RectTransform>();
+        return go;
+    }
+
     public static T Add<T>(GameObject go, params object[] nameValuePairs) where T : Component
     {
         T component = go.AddComponent<T>();
         Set(component, nameValuePairs);
         return component;
     }
+
+    #region Placeholder art
+    /// <summary>A Standard material; unnamed, it keeps the name a new material gets.</summary>
+    public static Material Mat(string name = null)
+    {
+        Material material = new Material(Shader.Find("Standard"));
+        if (name != null)
+            material.name = name;
+        return material;
+    }
+
+    /// <summary>An empty mesh on go, drawn with material or, without one, a new material named after go.</summary>
+    public static MeshRenderer Look(GameObject go, Material material = null)
+    {
+        go.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+        return Add<MeshRenderer>(go, "sharedMaterial", material ?? Mat(go.name));
+    }
+
+    /// <summary>From 0 to 1, easing in and out.</summary>
+    public static AnimationCurve Rise()
+    {
+        return AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
+    }
+
+    /// <summary>An animator controller looping in its rest state until one of its triggers plays that state once.</summary>
+    public static AnimatorControllerStandIn TriggerController(string name, string rest, params string[] triggers)
+    {
+        AnimatorControllerStandIn controller = new AnimatorControllerStandIn(name);
+        controller.AddState(rest, 1f, loop: true);
+        foreach (string trigger in triggers)
+            controller.AddState(trigger, 2f, trigger: trigger, next: rest);
+        return controller;
+    }
+    #endregion
 
     /// <summary>Sets name/value pairs on any field or property of obj or its base classes.</summary>
     public static T Set<T>(T obj, params object[] nameValuePairs)

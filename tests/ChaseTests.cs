@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -16,16 +15,9 @@ public class ChaseTests
     {
         TestGame.Boot();
         TestGame.Run("wait 3", "click EnterGame");
-        Until(() => GameManager.Instance.CurrentAppState == AppState.Game, 60f);
+        TestGame.Until(() => GameManager.Instance.CurrentAppState == AppState.Game, 60f);
         HostGame.Wait(0.5f);
         return LevelManager.Instance;
-    }
-
-    static void Until(Func<bool> condition, float seconds)
-    {
-        for (int i = 0; i < seconds / HostGame.FrameTime && !condition(); i++)
-            Engine.Frame(HostGame.FrameTime);
-        Assert.True(condition());
     }
 
     static int HudStuds()
@@ -56,10 +48,10 @@ public class ChaseTests
     {
         LevelManager level = Chase();
         TestGame.Run("key Space");
-        Until(() => level.StudsCount > 0, 10f);
+        TestGame.Until(() => level.StudsCount > 0, 10f);
         Assert.Equal(level.studValues[0], level.StudsCount);
         Assert.Equal(0, HudStuds());
-        Until(() => HudStuds() > 0, 4f);
+        TestGame.Until(() => HudStuds() > 0, 4f);
         Assert.Equal(0, HudStuds() % level.studValues[0]);
         Assert.InRange(HudStuds(), level.studValues[0], level.StudsCount);
 
@@ -69,7 +61,7 @@ public class ChaseTests
         Assert.Same(cone.meshFilter.sharedMesh, knocked.meshFilter.sharedMesh);
         Assert.Same(cone.meshRenderer.sharedMaterial, knocked.meshRenderer.sharedMaterial);
         Assert.Equal(level.topSpeed, level.Speed);
-        Until(() => knocked.isInPool, 3f);
+        TestGame.Until(() => knocked.isInPool, 3f);
 
         // Paused, nothing else reaches the car. More held than the punishment: it is taken whole
         // and its worth scattered; then fewer: the count stops at 0 and only what was held scatters.
@@ -86,8 +78,8 @@ public class ChaseTests
         Assert.Equal(0, level.StudsCount);
         Assert.Equal(drops + (level.onHitStudPunish + held) / level.studValues[0], Drops(level));
         TestGame.Run("click ResumeButton");
-        Until(() => level.Speed == 0, 1.5f);
-        Until(() => level.Speed > 0, 1f);
+        TestGame.Until(() => level.Speed == 0, 1.5f);
+        TestGame.Until(() => level.Speed > 0, 1f);
     }
 
     [Fact]
@@ -128,7 +120,7 @@ public class ChaseTests
         Assert.True(level.SpeedEffectActive);
         HostGame.Wait(0.5f);
         Assert.True(ChaseCamera.Instance.cachedCamera.fieldOfView > ChaseCamera.Instance.normalFOV);
-        Until(() => !level.SpeedEffectActive, 3f);
+        TestGame.Until(() => !level.SpeedEffectActive, 3f);
         pad.transform.position = level.playerCar.carTransform.position;
         HostGame.Wait(0.1f);
         Assert.False(level.SpeedEffectActive);

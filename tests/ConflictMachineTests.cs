@@ -34,13 +34,6 @@ public class ConflictMachineTests
         return string.Join(",", HostGame.Find("HoverPlate").transform.Cast<Transform>().Select(t => t.name));
     }
 
-    static void WaitFor(AppState state)
-    {
-        for (int i = 0; i < 120 && GameManager.Instance.CurrentAppState != state; i++)
-            HostGame.Wait(0.5f);
-        Assert.Equal(state, GameManager.Instance.CurrentAppState);
-    }
-
     static void Tap()
     {
         TestGame.Run("press MachinePanel", "release");
@@ -85,7 +78,7 @@ public class ConflictMachineTests
         Assert.Equal("CptCold Piece(Clone),Park Piece(Clone),TreeDestruction Piece(Clone)", Plate());
         Assert.False(HostGame.Find("MachinePanel").GetComponent<UILairScrollablePanelController>().isInteractable);
 
-        WaitFor(AppState.Cinematic);
+        TestGame.Until(() => GameManager.Instance.CurrentAppState == AppState.Cinematic, 60f);
         ConflictManager match = ConflictManager.Instance;
         Assert.Equal(SuperHero.Batman, match.superHero);
         Assert.Equal(Villain.CptCold, match.villain);
@@ -105,7 +98,7 @@ public class ConflictMachineTests
         match.conflictType = ConflictType.None;
         TestGame.Run("click MachineRandomizeButton", "wait 5");
         Assert.Null(HostGame.Find("MachineBackButton"));
-        WaitFor(AppState.Game);
+        TestGame.Until(() => GameManager.Instance.CurrentAppState == AppState.Game, 60f);
         Assert.Equal(Villain.Catwoman, match.villain);
         Assert.Equal(LocationType.City, match.location);
         Assert.Equal(ConflictType.BankRobbery, match.conflictType);

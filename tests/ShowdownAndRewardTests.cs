@@ -18,22 +18,15 @@ public class ShowdownAndRewardTests
         Assert.Equal(GameState.Chase, Level.gameState);
     }
 
-    static void WaitFor(System.Func<bool> condition, float seconds)
-    {
-        for (float t = 0f; t < seconds && !condition(); t += HostGame.FrameTime)
-            HostGame.Wait(HostGame.FrameTime);
-        Assert.True(condition());
-    }
-
     /// <summary>Drives on to the showdown (the chase's progress skipped ahead) and returns the ammo it handed out.</summary>
     static int ReachShowdown()
     {
         Level.CL1Progress = 1f;
         // Ammo is cleared each frame until the showdown begins, so what is left is the showdown's gift.
-        WaitFor(() => { bool entered = ChaseCamera.Instance.transitionState == ChaseCamera.TransitionState.CoreLoop2; if (!entered) Level.AmmoCount = 0; return entered; }, 90f);
+        TestGame.Until(() => { bool entered = ChaseCamera.Instance.transitionState == ChaseCamera.TransitionState.CoreLoop2; if (!entered) Level.AmmoCount = 0; return entered; }, 90f);
         int ammo = Level.AmmoCount;
         Assert.Equal(Level.villainCar.minZ, Level.villainCar.carTransform.position.z, 3);
-        WaitFor(() => Level.gameState == GameState.Showdown, 5f);
+        TestGame.Until(() => Level.gameState == GameState.Showdown, 5f);
         return ammo;
     }
 
@@ -53,7 +46,7 @@ public class ShowdownAndRewardTests
         for (int i = 0; i < 200 && GameManager.Instance.CurrentAppState == AppState.Game; i++)
             TestGame.Run("wait 1", "key Space");
         Assert.Equal(0, Level.OpponentHealth);
-        WaitFor(() => GameManager.Instance.CurrentAppState == AppState.Reward, 15f);
+        TestGame.Until(() => GameManager.Instance.CurrentAppState == AppState.Reward, 15f);
         Assert.Contains("state: Reward", HostGame.Run("state"));
         HostGame.Wait(12f);
         Assert.Equal(saved + Level.AmmoCount * 5 + Level.StudsCount, PersistedData.Instance.StudsCount);
@@ -80,7 +73,7 @@ public class ShowdownAndRewardTests
         Assert.True(AttackButton.interactable);
 
         // The opponent locks on and throws back while the player throws forward.
-        WaitFor(() => Level.villainCar.IsLockedOnTarget, 10f);
+        TestGame.Until(() => Level.villainCar.IsLockedOnTarget, 10f);
         int studs = Level.StudsCount, drops = Level.villainCar.carTransform.childCount;
         TestGame.Run("key Space", "wait 0.4");
         Assert.Equal(Level.ammoGainAmountOnCL2Enter - 1, Level.AmmoCount);
@@ -104,7 +97,7 @@ public class ShowdownAndRewardTests
         StartMatch();
         ReachShowdown();
         // Between the opponent's throws, so no hit interrupts the attack animation.
-        WaitFor(() => Level.villainCar.IsLockedOnTarget, 10f);
+        TestGame.Until(() => Level.villainCar.IsLockedOnTarget, 10f);
         HostGame.Wait(1.2f);
         Level.AmmoCount = 0;
         Vector3 rest = Level.attackButtonGui.attackButton.localPosition;
@@ -120,7 +113,7 @@ public class ShowdownAndRewardTests
         Assert.Single(Props(CharacterHost.Player));
         HostGame.Wait(1.6f);
         Assert.Equal(GameState.TransitionToChase, Level.gameState);
-        WaitFor(() => Level.gameState == GameState.Chase, 10f);
+        TestGame.Until(() => Level.gameState == GameState.Chase, 10f);
         Assert.Equal(Level.playerStartHealth, Level.PlayerHealth);
         HostGame.Wait(1f);
         Assert.Null(HostGame.Find("AttackButton"));
@@ -134,11 +127,11 @@ public class ShowdownAndRewardTests
         ReachShowdown();
         Level.BlueprintCount = 1;
         Level.OpponentHealth = 1;
-        WaitFor(() => Level.villainCar.IsLockedOnTarget, 10f);
+        TestGame.Until(() => Level.villainCar.IsLockedOnTarget, 10f);
         TestGame.Run("key Space");
-        WaitFor(() => GameManager.Instance.CurrentAppState == AppState.Cinematic, 2f);
+        TestGame.Until(() => GameManager.Instance.CurrentAppState == AppState.Cinematic, 2f);
         int saved = PersistedData.Instance.StudsCount, ammo = Level.AmmoCount, studs = Level.StudsCount;
-        WaitFor(() => GameManager.Instance.CurrentAppState == AppState.Reward, 15f);
+        TestGame.Until(() => GameManager.Instance.CurrentAppState == AppState.Reward, 15f);
         HostGame.Wait(11f);
         Assert.Equal(saved + ammo * 5 + studs, PersistedData.Instance.StudsCount);
         Assert.Equal("0", OutroRewardManager.Instance.currentAmmoText.text);
@@ -178,7 +171,7 @@ public class ShowdownAndRewardTests
 
         Level.AmmoCount = 1;
         TestGame.Run("key Space");
-        WaitFor(() => Level.gameState == GameState.Chase, 15f);
+        TestGame.Until(() => Level.gameState == GameState.Chase, 15f);
         ReachShowdown();
         HostGame.Wait(2.5f);
         Assert.Equal(1f, Time.timeScale);

@@ -25,11 +25,12 @@ public class StartAndAudioTests
         // The bar follows the loader's progress over both scenes while Loading lasts.
         Image bar = SplashScreen.Instance.progressbar;
         List<float> fills = new List<float>();
-        while (GameManager.Instance.CurrentAppState == AppState.Loading)
+        for (int i = 0; i < 60f / HostGame.FrameTime && GameManager.Instance.CurrentAppState == AppState.Loading; i++)
         {
             HostGame.Wait(HostGame.FrameTime);
             fills.Add(bar.fillAmount);
         }
+        Assert.NotEqual(AppState.Loading, GameManager.Instance.CurrentAppState);
         Assert.Equal(fills.OrderBy(f => f), fills);
         Assert.Contains(fills, f => f > 0.4f && f < 0.6f);
         Assert.Contains(fills, f => f > 0.9f);
@@ -150,8 +151,7 @@ public class StartAndAudioTests
 
         TestGame.Run("click PauseButton", "click HomeButton");
         Assert.Equal(1f, Time.timeScale);
-        while (GameManager.Instance.CurrentAppState == AppState.Game)
-            HostGame.Wait(HostGame.FrameTime);
+        TestGame.Until(() => GameManager.Instance.CurrentAppState != AppState.Game, 10f);
         Assert.Equal(AppState.Loading, GameManager.Instance.CurrentAppState);
         HostGame.Wait(3f);
         Assert.Equal(AppState.Lair, GameManager.Instance.CurrentAppState);

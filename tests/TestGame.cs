@@ -35,6 +35,14 @@ public static class TestGame
         HostGame.Boot();
     }
 
+    /// <summary>Plays frame by frame until condition holds, for at most the given seconds, and asserts that it holds.</summary>
+    public static void Until(Func<bool> condition, float seconds)
+    {
+        for (int i = 0; i < seconds / HostGame.FrameTime && !condition(); i++)
+            Engine.Frame(HostGame.FrameTime);
+        Assert.True(condition());
+    }
+
     public static void Run(params string[] commands)
     {
         foreach (string command in commands)

@@ -27,41 +27,41 @@ public static class CharacterSetSelectionScene
 
         // The manager's object: its first child is the canvas that TurnOff hides.
         GameObject root = Obj("CharacterSetSelection");
-        GameObject canvas = UI("CharacterSetSelectionCanvas", root.transform, Vector3.zero);
+        GameObject canvas = Ui("CharacterSetSelectionCanvas", root.transform);
         Add<Canvas>(canvas, "renderMode", RenderMode.ScreenSpaceOverlay);
-        Add<RawImage>(UI("CharacterSetsView", canvas.transform, Vector3.zero), "texture", renderTexture);
+        Add<RawImage>(Ui("CharacterSetsView", canvas.transform), "texture", renderTexture);
 
         // The lever: a slider pulled to the right; its EventTrigger tells the manager when it is held.
-        GameObject lever = UI("Lever", canvas.transform, new Vector3(-164f, -158f, 0f));
+        GameObject lever = Ui("Lever", canvas.transform, new Vector3(-164f, -158f, 0f));
         ((RectTransform)lever.transform).sizeDelta = new Vector2(300f, 80f);
         Slider slider = Add<Slider>(lever, "direction", Slider.Direction.LeftToRight);
         EventTrigger trigger = lever.AddComponent<EventTrigger>();
-        GameObject leverPivot = UI("LeverPivot", canvas.transform, new Vector3(-164f, -158f, 0f));
+        GameObject leverPivot = Ui("LeverPivot", canvas.transform, new Vector3(-164f, -158f, 0f));
         leverPivot.transform.localEulerAngles = new Vector3(0f, 0f, 340f);
-        Image leverImage = Add<Image>(UI("LeverImage", leverPivot.transform, new Vector3(0f, 120f, 0f)), "sprite", new Sprite("lever"));
+        Image leverImage = Add<Image>(Ui("LeverImage", leverPivot.transform, new Vector3(0f, 120f, 0f)), "sprite", new Sprite("lever"));
 
-        Button enter = Add<Button>(UI("EnterGame", canvas.transform, new Vector3(400f, -250f, 0f)));
+        Button enter = Add<Button>(Ui("EnterGame", canvas.transform, new Vector3(400f, -250f, 0f)));
         Add<Image>(enter.gameObject, "sprite", new Sprite("button_enter"));
 
         Sprite[] settingsSprites = { new Sprite("settings_open"), new Sprite("settings_close") };
-        Button settings = Add<Button>(UI("SettingsButton", canvas.transform, new Vector3(580f, 300f, 0f)));
-        Image settingsIcon = Add<Image>(UI("SettingsIcon", settings.transform, Vector3.zero), "sprite", settingsSprites[0]);
-        Image settingsBorder = Add<Image>(UI("SettingsIconBorder", settings.transform, Vector3.zero), "sprite", new Sprite("settings_border"), "enabled", false);
+        Button settings = Add<Button>(Ui("SettingsButton", canvas.transform, new Vector3(580f, 300f, 0f)));
+        Image settingsIcon = Add<Image>(Ui("SettingsIcon", settings.transform), "sprite", settingsSprites[0]);
+        Image settingsBorder = Add<Image>(Ui("SettingsIconBorder", settings.transform), "sprite", new Sprite("settings_border"), "enabled", false);
 
         // The settings overlay waits off to the right (x 300) and slides in to x -175.
-        GameObject overlay = UI("SettingsOverlay", canvas.transform, new Vector3(300f, 0f, 0f));
+        GameObject overlay = Ui("SettingsOverlay", canvas.transform, new Vector3(300f, 0f, 0f));
         Add<Image>(overlay, "sprite", new Sprite("settings_overlay"));
         Button cookie = PolicyButton("CookiePolicyButton", overlay, 100f);
         Button terms = PolicyButton("TermsOfUseButton", overlay, 0f);
         Button privacy = PolicyButton("PrivacyPolicyButton", overlay, -100f);
 
         // The legal container, hidden below the screen until a policy is shown; one blank panel per PolicyType.
-        GameObject legal = UI("LegalContainer", canvas.transform, new Vector3(0f, -800f, 0f));
+        GameObject legal = Ui("LegalContainer", canvas.transform, new Vector3(0f, -800f, 0f));
         Add<Image>(legal, "sprite", new Sprite("legal_background"));
         object[] panels = new object[3];
         string[] panelNames = { "CookiePolicy", "TermsOfUse", "PrivacyPolicy" };
         for (int i = 0; i < panels.Length; i++)
-            panels[i] = Add<Image>(UI(panelNames[i], legal.transform, Vector3.zero), "sprite", new Sprite(panelNames[i])).gameObject;
+            panels[i] = Add<Image>(Ui(panelNames[i], legal.transform), "sprite", new Sprite(panelNames[i])).gameObject;
         legal.SetActive(false);
 
         CharacterSetSelectionManager manager = Add<CharacterSetSelectionManager>(root,
@@ -81,17 +81,9 @@ public static class CharacterSetSelectionScene
         Add<EventSystem>(Obj("EventSystem"));
     }
 
-    static GameObject UI(string name, Transform parent, Vector3 localPosition)
-    {
-        GameObject go = Obj(name, parent);
-        go.AddComponent<RectTransform>();
-        go.transform.localPosition = localPosition;
-        return go;
-    }
-
     static Button PolicyButton(string name, GameObject overlay, float y)
     {
-        Button button = Add<Button>(UI(name, overlay.transform, new Vector3(0f, y, 0f)));
+        Button button = Add<Button>(Ui(name, overlay.transform, new Vector3(0f, y, 0f)));
         Add<Image>(button.gameObject, "sprite", new Sprite(name));
         return button;
     }
@@ -106,10 +98,7 @@ public static class CharacterSetSelectionScene
     /// <summary>An animator idling until one of its silly triggers plays that gag once.</summary>
     static Animator SetAnimator(string name, GameObject set, params string[] triggers)
     {
-        AnimatorControllerStandIn controller = new AnimatorControllerStandIn(set.name + " " + name);
-        controller.AddState("Idle", 1f, loop: true);
-        foreach (string trigger in triggers)
-            controller.AddState(trigger, 2f, trigger: trigger, next: "Idle");
+        AnimatorControllerStandIn controller = TriggerController(set.name + " " + name, "Idle", triggers);
         return Add<Animator>(Obj(name, set.transform), "runtimeAnimatorController", controller, "enabled", false);
     }
 }

@@ -50,7 +50,7 @@ public static class CinematicsScene
         GameObject treeFallEffect = Hidden("Tree Fall Effect", treeDestruction.transform);
         Add<ParticleSystem>(treeFallEffect, "loop", false, "duration", 1.5f);
 
-        Material propMaterial = new Material(Shader.Find("Standard"));
+        Material propMaterial = Mat();
         GameObject[] heroChars = new GameObject[3], heroCars = new GameObject[3], heroProps = new GameObject[3];
         GameObject[] villainChars = new GameObject[3], villainCars = new GameObject[3], villainProps = new GameObject[3];
         Animator[] heroAnimators =
@@ -85,7 +85,7 @@ public static class CinematicsScene
             "heroWinEndColor", new[] { new Color(0.1f, 0.1f, 0.2f), new Color(0.8f, 0.1f, 0.1f), new Color(0.9f, 0.2f, 0f) },
             "heroMainPropMaterial", propMaterial,
             "villainShot70StartPos", new Vector3(0f, 0f, -12f),
-            "transitionCurve", AnimationCurve.EaseInOut(0f, 0f, 1f, 1f));
+            "transitionCurve", Rise());
 
         // Letterbox bars start off screen; the black panel covers the intro's first frame.
         GameObject canvas = Obj("Cinematic Canvas");

@@ -8,10 +8,9 @@ public static class ConflictMachineNode
 {
     public static void Build(Transform stage)
     {
-        Shader standard = Shader.Find("Standard");
-        Material holo = new Material(standard) { name = "Holo" };
-        Material holoFrame = new Material(standard) { name = "HoloFrame" };
-        Material locked = new Material(standard) { name = "Locked" };
+        Material holo = Mat("Holo");
+        Material holoFrame = Mat("HoloFrame");
+        Material locked = Mat("Locked");
 
         GameObject machine = Obj("ConflictMachine", stage, new Vector3(6f, 0f, 4f));
         Add<BoxCollider>(machine, "size", new Vector3(3f, 3f, 3f));
@@ -23,19 +22,18 @@ public static class ConflictMachineNode
         GameObject elementParent = Obj("ElementParent", elementGroup.transform);
         GameObject elementParent2 = Obj("HoloFrame", machine.transform, new Vector3(0f, 2f, 0f));
         elementParent2.transform.localScale = new Vector3(0f, 1f, 0f);
-        Renderer(Obj("HoloFrameMesh", elementParent2.transform), holoFrame);
+        Look(Obj("HoloFrameMesh", elementParent2.transform), holoFrame);
         GameObject particles = Obj("MachineParticles", machine.transform);
         particles.SetActive(false);
         particles.AddComponent<ParticleSystem>();
         GameObject plate = Obj("HoverPlate", machine.transform, new Vector3(0f, 1f, 1f));
-        Renderer(plate, holoFrame);
+        Look(plate, holoFrame);
         GameObject launch = Obj("LaunchButton", machine.transform, new Vector3(1.5f, -2f, 1f));
         GameObject launchTop = Obj("LaunchButtonTop", launch.transform, new Vector3(0f, 0.6f, 0f));
-        Renderer(launchTop, new Material(standard));
+        Look(launchTop, Mat());
 
         // The machine's screen: shown while the activity is.
-        GameObject screen = Ui("ConflictMachineScreen", null);
-        screen.transform.SetParent(machine.transform, false);
+        GameObject screen = Ui("ConflictMachineScreen", machine.transform);
         screen.AddComponent<Canvas>();
         GameObject panel = Ui("MachinePanel", screen.transform);
         panel.AddComponent<Image>();
@@ -71,7 +69,7 @@ public static class ConflictMachineNode
             "buildMethodsTransform", buildMethods.transform, "buildActionsObj", buildActions,
             "buildMethodObjDIY", diy.gameObject, "buildMethodObjRandomize", randomize.gameObject,
             "buttonBuildMethodDIY", diy, "buttonBuildMethodRandomize", randomize,
-            "aiScrollCurve", AnimationCurve.EaseInOut(0f, 0f, 1f, 1f));
+            "aiScrollCurve", Rise());
     }
 
     /// <summary>A row of elements: one per value of the enum it is given, built from the element prefab.</summary>
@@ -106,24 +104,11 @@ public static class ConflictMachineNode
         GameObject[] meshes = { Obj(name + " Base", go.transform), Obj(name + " Holo", go.transform), Obj(name + " Piece", go.transform) };
         Renderer[] renderers = new Renderer[meshes.Length];
         for (int i = 0; i < meshes.Length; i++)
-            renderers[i] = Renderer(meshes[i], holo);
+            renderers[i] = Look(meshes[i], holo);
         GameObject lockObj = Obj(name + " Lock", go.transform);
         lockObj.SetActive(false);
         Add<MaterialSwapper>(go, "renderers", renderers, "lockedMaterial", locked, "lockObj", lockObj);
         return Add<LairConflictMachineElement>(go, field, value, "meshes", meshes);
-    }
-
-    static Renderer Renderer(GameObject go, Material material)
-    {
-        go.AddComponent<MeshFilter>().sharedMesh = new Mesh();
-        return Add<MeshRenderer>(go, "sharedMaterial", material);
-    }
-
-    static GameObject Ui(string name, Transform parent)
-    {
-        GameObject go = Obj(name, parent);
-        go.AddComponent<RectTransform>();
-        return go;
     }
 
     static UILairButtonController Button(string name, Transform parent)

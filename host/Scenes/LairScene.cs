@@ -16,7 +16,6 @@ public static class LairScene
         Add<PriceManager>(Obj("PriceManager"), "ballPitPrice", 500, "discoBallPrice", 250, "discoFloorPrice", 750, "hamsterWheelPrice", 1000);
 
         GameObject cameraObj = Obj("LairCamera", null, new Vector3(0f, 8f, -14f));
-        cameraObj.tag = "MainCamera";
         cameraObj.transform.LookAt(Vector3.zero);
         Camera lairCamera = cameraObj.AddComponent<Camera>();
         GameObject stageManagerObj = Obj("LairStageManager");
@@ -32,7 +31,7 @@ public static class LairScene
         Transform blingStage = Stage("StageBling", new Vector3(12f, 0f, 0f), stageManager);
 
         LairBallPitController ballPit = Bling<LairBallPitController>("BallPit", blingStage, new Vector3(-3f, 0f, 4f), Anim.BallPitJumpIn, true);
-        GameObject balls = Model("Balls", ballPit.transform, new Vector3(0f, 0.3f, 0f), null);
+        GameObject balls = Model("Balls", ballPit.transform, new Vector3(0f, 0.3f, 0f));
         Animator ballJump = balls.AddComponent<Animator>();
         ballJump.runtimeAnimatorController = BoolController("BallPit", "BallJump");
         Set(ballPit, "ballPitAnchor", Obj("BallPitAnchor", ballPit.transform, new Vector3(0f, 0.5f, 0f)).transform,
@@ -42,29 +41,29 @@ public static class LairScene
             "ballpitObjects", new object[] { Get(ballPit, "model"), balls }, "ballpitAnimator", ballJump);
 
         LairDiscoBallController discoBall = Bling<LairDiscoBallController>("DiscoBall", blingStage, new Vector3(3f, 0f, 4f), Anim.PaddleBallIdle, true);
-        Set(discoBall, "discoBallObj", Model("DiscoBallMirror", discoBall.transform, new Vector3(0f, 3f, 0f), null));
+        Set(discoBall, "discoBallObj", Model("DiscoBallMirror", discoBall.transform, new Vector3(0f, 3f, 0f)));
 
         LairDanceFloorController danceFloor = Bling<LairDanceFloorController>("DanceFloor", blingStage, new Vector3(-3f, 0f, -2f), Anim.Dance, true);
         object[] tiles = new object[4];
         for (int i = 0; i < tiles.Length; i++)
         {
             tiles[i] = Obj("FloorTile" + i, danceFloor.transform, new Vector3(i % 2 - 0.5f, 0f, i / 2 - 0.5f));
-            Model("Tile", ((GameObject)tiles[i]).transform, Vector3.zero, null);
+            Model("Tile", ((GameObject)tiles[i]).transform, Vector3.zero);
         }
-        GameObject danceBall = Model("DanceFloorBall", danceFloor.transform, new Vector3(0f, 3f, 0f), null);
+        GameObject danceBall = Model("DanceFloorBall", danceFloor.transform, new Vector3(0f, 3f, 0f));
         Set(danceFloor, "floorTiles", tiles, "discoBallTransform", danceBall.transform,
             "discoBallLightShaftsTransform", Obj("LightShafts", danceBall.transform).transform,
             "discoBallUnlockEffectAnchor", Obj("DanceFloorBallEffectAnchor", danceFloor.transform, new Vector3(0f, 3f, 0f)).transform);
 
         LairHamsterWheelController hamsterWheel = Bling<LairHamsterWheelController>("HamsterWheel", blingStage, new Vector3(3f, 0f, -2f), Anim.HamsterWheel, true);
-        Set(hamsterWheel, "hamsterWheelObjs", new object[] { Get(hamsterWheel, "model"), Model("WheelStand", hamsterWheel.transform, Vector3.zero, null) });
+        Set(hamsterWheel, "hamsterWheelObjs", new object[] { Get(hamsterWheel, "model"), Model("WheelStand", hamsterWheel.transform, Vector3.zero) });
 
         // Stage of the cinema: it has no price and no box collider, so it is always open.
         Transform cinemaStage = Stage("StageCinema", new Vector3(-12f, 0f, 0f), stageManager);
         LairCinemaController cinema = Bling<LairCinemaController>("Cinema", cinemaStage, new Vector3(0f, 0f, 4f), Anim.TurnRight180, false);
         object[] eaters = new object[6];
         for (int i = 0; i < eaters.Length; i++)
-            eaters[i] = Model("PopcornEater" + (CharacterName)(i + 1), cinema.transform, new Vector3(i - 2.5f, 0.5f, 1.5f), null);
+            eaters[i] = Model("PopcornEater" + (CharacterName)(i + 1), cinema.transform, new Vector3(i - 2.5f, 0.5f, 1.5f));
         Add<LairCinema>(Obj("LairCinema", cinema.transform), "popcornEaters", eaters);
 
         stageManager.vehicle = Vehicle(startNode);
@@ -72,13 +71,10 @@ public static class LairScene
 
         // The piggy bank and the container that shows the canvas and camera in AppState.Lair.
         GameObject canvas = Obj("LairCanvas");
-        canvas.AddComponent<RectTransform>();
         canvas.AddComponent<Canvas>();
         GameObject piggyBank = Obj("PiggyBank", canvas.transform);
-        piggyBank.AddComponent<RectTransform>();
         piggyBank.AddComponent<Image>();
         GameObject count = Obj("PiggyBankCount", piggyBank.transform);
-        count.AddComponent<RectTransform>();
         Add<LairUIPiggyBankController>(piggyBank, "countText", count.AddComponent<Text>());
         // The platform lever: pulled to the bottom it swaps the character, and it re-arms back at the top.
         GameObject leverObject = Obj("PlatformLever", canvas.transform);
@@ -97,16 +93,10 @@ public static class LairScene
         return stage.transform;
     }
 
-    static Material Mat(string name)
-    {
-        return new Material(Shader.Find("Standard")) { name = name };
-    }
-
-    static GameObject Model(string name, Transform parent, Vector3 position, Material material)
+    static GameObject Model(string name, Transform parent, Vector3 position)
     {
         GameObject go = Obj(name, parent, position);
-        go.AddComponent<MeshFilter>().sharedMesh = new Mesh();
-        go.AddComponent<MeshRenderer>().sharedMaterial = material ?? Mat(name);
+        Look(go);
         return go;
     }
 
@@ -124,7 +114,7 @@ public static class LairScene
         GameObject effect = Obj(name + "UnlockEffect");
         Engine.MakePrefab(effect);
         GameObject anchor = Obj(name + "Anchor", go.transform, new Vector3(0f, 0f, -2.5f));
-        return Add<T>(go, "model", Model(name + "Model", go.transform, Vector3.zero, null), "unlockEffect", effect,
+        return Add<T>(go, "model", Model(name + "Model", go.transform, Vector3.zero), "unlockEffect", effect,
             "unlockEffectAnchor", Obj(name + "EffectAnchor", go.transform, Vector3.up).transform,
             "priceTagPrefab", priced ? PriceTag(name + "PriceTag") : null,
             "priceTagParent", Obj(name + "PriceTagParent", go.transform, new Vector3(0f, 2.5f, 0f)).transform,
@@ -136,10 +126,8 @@ public static class LairScene
     static LairBlingPriceTagController PriceTag(string name)
     {
         GameObject tag = Obj(name);
-        tag.AddComponent<RectTransform>();
         Add<Canvas>(tag, "renderMode", RenderMode.WorldSpace);
         GameObject price = Obj("Price", tag.transform);
-        price.AddComponent<RectTransform>();
         LairBlingPriceTagController controller = Add<LairBlingPriceTagController>(tag, "textPrice", price.AddComponent<Text>(),
             "affordableColor", Color.white, "unaffordableColor", Color.red);
         Engine.MakePrefab(tag);
@@ -151,14 +139,14 @@ public static class LairScene
     {
         GameObject vehicle = Obj("LairVehicle", null, startNode.transform.position);
         Add<NavMeshAgent>(vehicle, "speed", 6f, "angularSpeed", 720f);
-        GameObject platform = Model("Platform", vehicle.transform, Vector3.zero, null);
+        GameObject platform = Model("Platform", vehicle.transform, Vector3.zero);
         Transform carBody = Obj("CarBody", vehicle.transform, new Vector3(0f, -0.08f, 0f)).transform;
 
         string[] props = { "SillyIdlePaddleBall", "SillyIdlePaddleBall", "SillyIdleBanana", "SillyIdleBanana" };
         object[] specialProps = new object[props.Length];
         for (int i = 0; i < props.Length; i++)
         {
-            GameObject prop = Model((i % 2 == 0 ? "Hero" : "Villain") + props[i].Substring(9), carBody, new Vector3(0f, 1f, 0f), null);
+            GameObject prop = Model((i % 2 == 0 ? "Hero" : "Villain") + props[i].Substring(9), carBody, new Vector3(0f, 1f, 0f));
             Animator animator = prop.AddComponent<Animator>();
             animator.runtimeAnimatorController = BoolController(prop.name, props[i]);
             specialProps[i] = animator;
@@ -178,7 +166,7 @@ public static class LairScene
             GameObject lockObj = Obj(name + "Lock", character.transform, new Vector3(0f, 2f, 0f));
             lockObj.SetActive(false);
             Add<MaterialSwapper>(character, "lockObj", lockObj, "lockedMaterial", locked, "renderers", new object[] {
-                Model(name + "Car", character.transform, Vector3.zero, null), Model(name + "Figure", character.transform, Vector3.up, null) });
+                Model(name + "Car", character.transform, Vector3.zero), Model(name + "Figure", character.transform, Vector3.up) });
             character.SetActive(false);
         }
 

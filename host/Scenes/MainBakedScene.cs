@@ -12,7 +12,7 @@ using static SceneKit;
 /// </summary>
 public static class MainBakedScene
 {
-    static readonly CharacterName[] Everyone = { CharacterName.Batman, CharacterName.Robin, CharacterName.TheFlash,
+    internal static readonly CharacterName[] Everyone = { CharacterName.Batman, CharacterName.Robin, CharacterName.TheFlash,
         CharacterName.Bane, CharacterName.Catwoman, CharacterName.CptCold };
     static readonly float[] Lanes = { -2f, 0f, 2f };
 
@@ -121,10 +121,7 @@ public static class MainBakedScene
         Transform sideSwing = Obj("PlayerCarSideSwing", wobble).transform;
         Transform inAir = Obj("PlayerCarInAir", sideSwing).transform;
         Look(Obj("PlayerCarModel", inAir));
-        AnimationManager playerAnimation = playerCar.AddComponent<AnimationManager>();
-        CharacterManager playerCharacters = Add<CharacterManager>(playerCar, "characters", Crew(inAir, "Player", CharacterHost.Player, Everyone),
-            "animationManager", playerAnimation);
-        Set(playerAnimation, "characterManager", playerCharacters);
+        CharacterManager playerCharacters = Managers(playerCar, inAir, "Player", CharacterHost.Player, Everyone, out AnimationManager playerAnimation);
         PlayerCar player = Add<PlayerCar>(playerCar, "animationManager", playerAnimation, "characterManager", playerCharacters,
             "carTransform", playerBody.transform, "studDropPrefab", studDrop,
             "throwOrigin", Obj("PlayerThrowOrigin", playerBody.transform, new Vector3(0.2f, 1f, 0f)).transform,
@@ -138,14 +135,8 @@ public static class MainBakedScene
         Transform villainWobble = Obj("VillainWobble", villainBody.transform).transform;
         Transform villainSwing = Obj("VillainSideSwing", villainWobble).transform;
         Look(Obj("VillainCarModel", villainSwing));
-        Animator[] fullStops = new Animator[3];
-        string[] fullStopHeroes = { "Batman", "TheFlash", "Robin" };
-        for (int i = 0; i < 3; i++)
-            fullStops[i] = SignAnimator("FullStop" + fullStopHeroes[i], villainBody.transform);
-        AnimationManager villainAnimation = villainCar.AddComponent<AnimationManager>();
-        CharacterManager villainCharacters = Add<CharacterManager>(villainCar, "characters", Crew(villainSwing, "Villain", CharacterHost.AI, Everyone),
-            "animationManager", villainAnimation);
-        Set(villainAnimation, "characterManager", villainCharacters);
+        Animator[] fullStops = Signs("FullStop", villainBody.transform);
+        CharacterManager villainCharacters = Managers(villainCar, villainSwing, "Villain", CharacterHost.AI, Everyone, out AnimationManager villainAnimation);
         VillainCar villain = Add<VillainCar>(villainCar, "animationManager", villainAnimation, "characterManager", villainCharacters,
             "carTransform", villainBody.transform, "studDropPrefab", studDrop,
             "throwOrigin", Obj("VillainThrowOrigin", villainBody.transform, new Vector3(0f, 1f, -3f)).transform,
@@ -158,7 +149,6 @@ public static class MainBakedScene
 
         #region Camera
         GameObject cameraObject = Obj("ChaseCamera", null, new Vector3(0f, 3f, -6f));
-        cameraObject.tag = "MainCamera";
         cameraObject.transform.localRotation = Quaternion.Euler(10f, 0f, 0f);
         Camera chaseCamera = Add<Camera>(cameraObject, "fieldOfView", 60f);
         GameObject speedParticles = Obj("SpeedParticles", cameraObject.transform, new Vector3(0f, 0f, 10f));
@@ -172,24 +162,24 @@ public static class MainBakedScene
         #endregion
 
         #region Game GUI
-        GameObject canvas = Ui("GameCanvas", null);
+        GameObject canvas = Ui("GameCanvas");
         Add<Canvas>(canvas, "renderMode", RenderMode.ScreenSpaceCamera, "worldCamera", chaseCamera);
         RectTransform canvasTransform = (RectTransform)canvas.transform;
         canvasTransform.sizeDelta = new Vector2(1280f, 720f);
         Transform gameGUI = Ui("GameGUI", canvasTransform).transform;
 
-        GameObject studs = Ui("StudsCollected", gameGUI, 0f, 480f);
+        GameObject studs = Ui("StudsCollected", gameGUI, new Vector3(0f, 480f, 0f));
         Image studIcon = Img("StudIcon", studs.transform, -60f);
         Text studText = Txt("Studs", studs.transform, "0");
-        Transform studTarget = Ui("StudTarget", studs.transform, -60f).transform;
+        Transform studTarget = Ui("StudTarget", studs.transform, new Vector3(-60f, 0f, 0f)).transform;
         UIShowHide ammoPanel = Panel("Ammo", gameGUI, 240f, out Image ammoIcon, out Text ammoText);
         UIShowHide blueprintPanel = Panel("Blueprints", gameGUI, 120f, out Image blueprintIcon, out Text blueprintText);
         Button pauseButton = Btn("PauseButton", gameGUI, 730f, 460f);
         Transform[] controlPoints = new Transform[8];
         for (int i = 0; i < controlPoints.Length; i++)
-            controlPoints[i] = Ui("PickupControlPoint" + i, gameGUI, (i % 2 == 0 ? -200f : 200f), i < 6 ? 100f : -300f).transform;
+            controlPoints[i] = Ui("PickupControlPoint" + i, gameGUI, new Vector3(i % 2 == 0 ? -200f : 200f, i < 6 ? 100f : -300f, 0f)).transform;
 
-        GameObject attackGUI = Ui("AttackButtonGUI", gameGUI, 450f, -250f);
+        GameObject attackGUI = Ui("AttackButtonGUI", gameGUI, new Vector3(450f, -250f, 0f));
         GameObject attackContainer = Ui("AttackButtonContainer", attackGUI.transform);
         Button attackButton = Btn("AttackButton", attackContainer.transform, 0f, 0f);
         Transform attackMesh = Ui("AttackButtonMesh", attackContainer.transform).transform;
@@ -201,7 +191,7 @@ public static class MainBakedScene
             "buttonColors", new[] { Color.red, Color.white, Color.blue, Color.white });
 
         Transform steeringGUI = Ui("SteeringWheelGUI", canvasTransform).transform;
-        GameObject wheel = Ui("SteeringWheel", steeringGUI, 0f, -480f);
+        GameObject wheel = Ui("SteeringWheel", steeringGUI, new Vector3(0f, -480f, 0f));
         Img("Wheel", wheel.transform);
         SteeringWheel steeringWheel = Add<SteeringWheel>(wheel, "maxRotation", 90f);
         Image steeringInput = Img("SteeringInput", steeringGUI);
@@ -222,13 +212,13 @@ public static class MainBakedScene
             "pickupMoveCurve", Rise(), "pickupScaleCurve", Rise(), "showHidePositions", new[] { ammoPanel.transform, blueprintPanel.transform },
             "showHideCurve", Rise(), "popTransformCurve", Rise());
 
-        GameObject pauseScreen = Ui("PauseScreen", canvasTransform, 1200f, 0f);
+        GameObject pauseScreen = Ui("PauseScreen", canvasTransform, new Vector3(1200f, 0f, 0f));
         GameObject pause = Ui("PauseInGame", canvasTransform);
         Add<PauseInGame>(pause, "homeButton", Btn("HomeButton", pauseScreen.transform, 0f, -100f), "activatePauseButton", pauseButton,
             "resumePlayButton", Btn("ResumeButton", pauseScreen.transform, 0f, 100f), "resumePlayButtonCurve", Bump(),
             "pauseScreenTransform", pauseScreen.transform,
-            "sliderMusic", Ui("MusicSlider", pauseScreen.transform, 0f, 250f).AddComponent<Slider>(),
-            "sliderFx", Ui("FxSlider", pauseScreen.transform, 0f, 200f).AddComponent<Slider>());
+            "sliderMusic", Ui("MusicSlider", pauseScreen.transform, new Vector3(0f, 250f, 0f)).AddComponent<Slider>(),
+            "sliderFx", Ui("FxSlider", pauseScreen.transform, new Vector3(0f, 200f, 0f)).AddComponent<Slider>());
 
         Image background = Img("TutorialBackground", canvasTransform);
         background.gameObject.SetActive(false);
@@ -251,10 +241,10 @@ public static class MainBakedScene
             "downTime", 0.3f, "upTime", 0.3f, "timeSlowDownTo", 0.01f, "slowUpDownSpeed", 10f);
 
         // Health points and the showdown's action zone hang over the cars in the world.
-        GameObject healthCanvas = Ui("HealthCanvas", null);
+        GameObject healthCanvas = Ui("HealthCanvas");
         Add<Canvas>(healthCanvas, "renderMode", RenderMode.WorldSpace, "worldCamera", chaseCamera);
-        Transform playerPivot = Ui("PlayerHpPivot", healthCanvas.transform, 0f, 3f).transform;
-        Transform villainPivot = Ui("VillainHpPivot", healthCanvas.transform, 0f, 4f).transform;
+        Transform playerPivot = Ui("PlayerHpPivot", healthCanvas.transform, new Vector3(0f, 3f, 0f)).transform;
+        Transform villainPivot = Ui("VillainHpPivot", healthCanvas.transform, new Vector3(0f, 4f, 0f)).transform;
         Add<HealthGUIManager>(healthCanvas, "playerHpPivot", playerPivot, "villainHpPivot", villainPivot,
             "playerHealth", Health("PlayerHealth", playerPivot), "villainHealth", Health("VillainHealth", villainPivot),
             "healthPointSprites", Sprites("HealthPoint", 3));
@@ -289,7 +279,7 @@ public static class MainBakedScene
         Add<SceneCamerasAndCanvasesContainer>(Obj("GameCamerasAndCanvases"), "associatedAppState", AppState.Game,
             "canvasObjects", new[] { canvas, healthCanvas }, "cameras", new[] { chaseCamera });
 
-        ShowdownAndReward.Build();
+        ShowdownAndReward.Build(player, villain);
     }
 
     #region Level
@@ -452,14 +442,8 @@ public static class MainBakedScene
         GameObject obstacle = Obj("BlockingHeroObstacle", car.transform);
         Add<BoxCollider>(obstacle, "isTrigger", true, "center", new Vector3(0f, 0.75f, 0f), "size", new Vector3(1.6f, 1.5f, 2f));
         CharacterName[] heroes = { CharacterName.Batman, CharacterName.Robin, CharacterName.TheFlash };
-        AnimationManager animation = hero.AddComponent<AnimationManager>();
-        CharacterManager characters = Add<CharacterManager>(hero, "characters", Crew(car.transform, "Blocking", CharacterHost.AI, heroes),
-            "animationManager", animation);
-        Set(animation, "characterManager", characters);
-        Animator[] signs = new Animator[3];
-        string[] signHeroes = { "Batman", "TheFlash", "Robin" };
-        for (int i = 0; i < 3; i++)
-            signs[i] = SignAnimator("BlockingSign" + signHeroes[i], car.transform);
+        CharacterManager characters = Managers(hero, car.transform, "Blocking", CharacterHost.AI, heroes, out AnimationManager animation);
+        Animator[] signs = Signs("BlockingSign", car.transform);
         return Add<BlockingHero>(hero, "animationManager", animation, "characterManager", characters, "carTransform", car.transform,
             "throwOrigin", Obj("BlockingHeroThrowOrigin", car.transform, new Vector3(0f, 1f, 0f)).transform,
             "directionTransform", Obj("BlockingHeroDirection", hero.transform).transform, "drivingCurve", Rise(),
@@ -475,6 +459,16 @@ public static class MainBakedScene
         body.layer = layer;
         Add<BoxCollider>(body, "center", new Vector3(0f, 1.5f, 0f), "size", new Vector3(2f, 3f, 3f));
         return body;
+    }
+
+    /// <summary>A car's AnimationManager and its CharacterManager (of a Crew on seat), each pointing at the other.</summary>
+    static CharacterManager Managers(GameObject car, Transform seat, string prefix, CharacterHost host, CharacterName[] names,
+        out AnimationManager animation)
+    {
+        animation = car.AddComponent<AnimationManager>();
+        CharacterManager characters = Add<CharacterManager>(car, "characters", Crew(seat, prefix, host, names), "animationManager", animation);
+        Set(animation, "characterManager", characters);
+        return characters;
     }
 
     /// <summary>
@@ -509,11 +503,19 @@ public static class MainBakedScene
         return prop;
     }
 
+    /// <summary>A hero's stop sign per hero, hidden until its ShowSign trigger.</summary>
+    static Animator[] Signs(string prefix, Transform parent)
+    {
+        Animator[] signs = new Animator[3];
+        string[] heroes = { "Batman", "TheFlash", "Robin" };
+        for (int i = 0; i < signs.Length; i++)
+            signs[i] = SignAnimator(prefix + heroes[i], parent);
+        return signs;
+    }
+
     static Animator SignAnimator(string name, Transform parent)
     {
-        AnimatorControllerStandIn controller = new AnimatorControllerStandIn(name);
-        controller.AddState("Hidden", 1f, loop: true);
-        controller.AddState("ShowSign", 2f, trigger: "ShowSign", next: "Hidden");
+        AnimatorControllerStandIn controller = TriggerController(name, "Hidden", "ShowSign");
         GameObject sign = Obj(name, parent, new Vector3(0f, 2f, 0f));
         Look(sign);
         return Add<Animator>(sign, "runtimeAnimatorController", controller);
@@ -521,19 +523,9 @@ public static class MainBakedScene
     #endregion
 
     #region GUI
-    static GameObject Ui(string name, Transform parent, float x = 0f, float y = 0f)
-    {
-        GameObject go = new GameObject(name);
-        go.AddComponent<RectTransform>();
-        if (parent != null)
-            go.transform.SetParent(parent, false);
-        go.transform.localPosition = new Vector3(x, y, 0f);
-        return go;
-    }
-
     static Image Img(string name, Transform parent, float x = 0f, float y = 0f)
     {
-        return Add<Image>(Ui(name, parent, x, y), "sprite", new Sprite(name));
+        return Add<Image>(Ui(name, parent, new Vector3(x, y, 0f)), "sprite", new Sprite(name));
     }
 
     static Text Txt(string name, Transform parent, string text)
@@ -549,7 +541,7 @@ public static class MainBakedScene
     /// <summary>A counter panel that slides in from the left edge while its count changes.</summary>
     static UIShowHide Panel(string name, Transform parent, float y, out Image icon, out Text text)
     {
-        GameObject panel = Ui(name + "Collected", parent, -800f, y);
+        GameObject panel = Ui(name + "Collected", parent, new Vector3(-800f, y, 0f));
         icon = Img(name + "Icon", panel.transform, -40f);
         text = Txt(name, panel.transform, "0");
         return Add<UIShowHide>(panel, "trailTransform", Ui(name + "Trail", panel.transform).transform,
@@ -577,28 +569,12 @@ public static class MainBakedScene
     #endregion
 
     #region Placeholder art
-    static MeshRenderer Look(GameObject go)
-    {
-        go.AddComponent<MeshFilter>().sharedMesh = new Mesh();
-        return Add<MeshRenderer>(go, "sharedMaterial", Mat(go.name));
-    }
-
-    static Material Mat(string name)
-    {
-        return new Material(Shader.Find("Standard")) { name = name };
-    }
-
     static Color[] Fill(Color color, int count)
     {
         Color[] colors = new Color[count];
         for (int i = 0; i < count; i++)
             colors[i] = color;
         return colors;
-    }
-
-    static AnimationCurve Rise()
-    {
-        return AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
     }
 
     /// <summary>Up to 1 and back to 0: a boost, a shake, a press.</summary>

@@ -6,26 +6,22 @@ using static SceneKit;
 /// <summary>The MainBaked scene's showdown parts and its reward screen (AppState.Reward); MainBakedScene.Build calls Build last.</summary>
 public static class ShowdownAndReward
 {
-    public static void Build()
+    public static void Build(PlayerCar player, VillainCar villain)
     {
-        Showdown();
+        Showdown(player, villain);
         RewardScreen();
     }
 
     #region Showdown
     /// <summary>The prop each car throws: a ThrowType per character, its mesh with a trail and a landing effect.</summary>
-    static void Showdown()
+    static void Showdown(PlayerCar player, VillainCar villain)
     {
-        PlayerCar player = Object.FindObjectOfType<PlayerCar>();
-        VillainCar villain = Object.FindObjectOfType<VillainCar>();
-
         // The player's prop lands on the opponent's car; the opponent's flies 3 shorter (ThrowableObject).
         float distance = villain.minZ - player.throwOrigin.position.z;
         GameObject throwable = Obj("ThrowableObject");
         Add<SphereCollider>(throwable, "isTrigger", true, "radius", 0.5f);
         List<ThrowType> types = new List<ThrowType>();
-        foreach (CharacterName character in new[] { CharacterName.Batman, CharacterName.Robin, CharacterName.TheFlash,
-            CharacterName.Bane, CharacterName.Catwoman, CharacterName.CptCold })
+        foreach (CharacterName character in MainBakedScene.Everyone)
         {
             GameObject type = Obj("Throw" + character, throwable.transform);
             GameObject mesh = Obj("Mesh", type.transform);
@@ -52,7 +48,6 @@ public static class ShowdownAndReward
         GameObject root = Obj("RewardScreen");
         Camera camera = Add<Camera>(Obj("RewardCamera", root.transform));
         GameObject canvas = Obj("RewardCanvas", root.transform);
-        canvas.AddComponent<RectTransform>();
         Add<Canvas>(canvas, "renderMode", RenderMode.ScreenSpaceCamera, "worldCamera", camera);
 
         // The chest, its reward and the blueprint slots are a small 3D stage a camera renders into the screen's chest image.
@@ -131,7 +126,7 @@ public static class ShowdownAndReward
         Add<BlueprintOnChestReward>(blueprint, "blueprintTypes", looks.ToArray());
         Engine.MakePrefab(blueprint);
 
-        AnimationCurve easeInOut = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
+        AnimationCurve easeInOut = Rise();
         Add<OutroRewardManager>(root,
             "elementContainer", elements, "background", background, "buttonReturnToLair", returnToLair,
             "currentStudsCollected", studs.transform, "currentStudsText", studsText, "currentStudsShowHide", studsShowHide,
@@ -153,8 +148,7 @@ public static class ShowdownAndReward
     /// <summary>A stat panel that slides in from below with its splash, trail and text background.</summary>
     static GameObject Panel(Transform parent, string name, float y, out UIShowHide showHide)
     {
-        GameObject panel = Obj(name, parent);
-        panel.AddComponent<RectTransform>();
+        GameObject panel = Ui(name, parent);
         showHide = Add<UIShowHide>(panel, "showPosition", new Vector3(-200f, y, 0f), "hidePosition", new Vector3(-200f, -600f, 0f), "speed", 4f,
             "splashTransform", Add<Image>(Obj("Splash", panel.transform)).transform,
             "textBackground", Add<Image>(Obj("TextBackground", panel.transform)).transform,

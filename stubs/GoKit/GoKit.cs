@@ -10,7 +10,7 @@ using UnityEngine;
 public enum GoEaseType { Linear, SineOut, SineInOut, BackIn, BackOut, BackInOut, BackPingPong, BounceOut, BounceInOut, CircInOut, AnimationCurve }
 public enum GoLoopType { RestartFromBeginning, PingPong }
 public enum GoUpdateType { Update, TimeScaleIndependentUpdate }
-public enum GoTweenState { Running, Paused, Complete, Destroyed }
+public enum GoTweenState { Running, Complete, Destroyed }
 
 public class GoTweenConfig
 {
@@ -90,9 +90,6 @@ public class GoTween
 
 	public GoTween(object target, float duration, GoTweenConfig config) { this.target = target; this.duration = duration; this.config = config; }
 
-	public bool isValid() { return state != GoTweenState.Destroyed; }
-	public void pause() { if (state == GoTweenState.Running) state = GoTweenState.Paused; }
-	public void play() { if (state == GoTweenState.Paused) state = GoTweenState.Running; }
 	public void destroy() { state = GoTweenState.Destroyed; }
 	/// <summary>Jumps to the end of the last iteration (the first one for endless tweens).</summary>
 	public void complete()
@@ -187,7 +184,7 @@ public static class Go
 		tweens.RemoveAll(t => t.state == GoTweenState.Destroyed);
 	}
 
-	/// <summary>The live (running or paused) tweens on the target.</summary>
+	/// <summary>The running tweens on the target.</summary>
 	public static List<GoTween> tweensWithTarget(object target) { return tweens.FindAll(t => ReferenceEquals(t.target, target) && t.state < GoTweenState.Complete); }
 
 	static void Update()

@@ -15,7 +15,6 @@ namespace DarkTonic.MasterAudio
 
 	public class PlaySoundResult
 	{
-		public bool SoundPlayed;
 		public SoundGroupVariation ActingVariation = new SoundGroupVariation();
 	}
 

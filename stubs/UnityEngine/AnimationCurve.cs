@@ -23,7 +23,6 @@ namespace UnityEngine
             get => (Keyframe[])k.Clone();
             set { k = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(k, (a, b) => a.time.CompareTo(b.time)); }
         }
-        public int length => k.Length;
 
         public float Evaluate(float t)
         {
@@ -40,11 +39,6 @@ namespace UnityEngine
                  + (-2 * s3 + 3 * s2) * b.value + (s3 - s2) * dt * b.inTangent;
         }
 
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
             new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
     }

@@ -19,12 +19,7 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal string name;
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
-        public int shortNameHash => Animator.StringToHash(name ?? "");
-        public int fullPathHash => Animator.StringToHash("Base Layer." + name);
-        public bool IsName(string n) => n == name || n == "Base Layer." + name;
     }
 
     /// <summary>Script attached to a controller state; called as the animator enters, plays and leaves it.</summary>
@@ -54,6 +49,7 @@ namespace UnityEngine
         public float length;
         /// <summary>Trigger that enters this state from any state (consumed when it does).</summary>
         public string trigger;
+        internal int triggerHash;   // StringToHash(trigger), set by AddState
         /// <summary>State entered when this one ends (non-looping) or, for a state entered by conditions alone, when they stop holding.</summary>
         public string next;
         public bool loop;
@@ -80,7 +76,7 @@ namespace UnityEngine
 
     /// <summary>
     /// A controller built in code: parameters and states. A state is entered by its trigger (from any state), by its
-    /// conditions, by Animator.Play or as another state's next; the default state is <see cref="defaultState"/> or
+    /// conditions or as another state's next; the default state is <see cref="defaultState"/> or
     /// else the first state with neither trigger nor conditions.
     /// </summary>
     public class AnimatorControllerStandIn : RuntimeAnimatorController
@@ -113,7 +109,7 @@ namespace UnityEngine
         {
             var s = new AnimatorStateStandIn { owner = this, name = name, length = length, trigger = trigger, next = next, loop = loop };
             s.behaviours.AddRange(behaviours);
-            if (trigger != null) Declare(trigger, AnimatorControllerParameterType.Trigger);
+            if (trigger != null) { s.triggerHash = Animator.StringToHash(trigger); Declare(trigger, AnimatorControllerParameterType.Trigger); }
             states.Add(s);
             return s;
         }
@@ -131,7 +127,7 @@ namespace UnityEngine
         sealed class Param { public float f; public int i; public bool b; }
         Dictionary<int, Param> values;
         Dictionary<StateMachineBehaviour, StateMachineBehaviour> behaviourCopies;
-        AnimatorStateStandIn current, pendingPlay;
+        AnimatorStateStandIn current;
         float stateTime;
         bool started;
         int generation;
@@ -152,7 +148,7 @@ namespace UnityEngine
         {
             values = new Dictionary<int, Param>();
             behaviourCopies = behaviourCopies ?? new Dictionary<StateMachineBehaviour, StateMachineBehaviour>();
-            current = pendingPlay = null; stateTime = 0f; started = false; generation++;
+            current = null; stateTime = 0f; started = false; generation++;
             if (Ctrl != null)
                 foreach (var p in Ctrl.parameters)
                     values[p.nameHash] = new Param { f = p.defaultFloat, i = p.defaultInt, b = p.defaultBool };
@@ -170,20 +166,11 @@ namespace UnityEngine
 
         public void SetTrigger(string name) => Get(StringToHash(name)).b = true;
         public void SetTrigger(int id) => Get(id).b = true;
-        public void ResetTrigger(string name) => Get(StringToHash(name)).b = false;
-        public void ResetTrigger(int id) => Get(id).b = false;
-        public void SetBool(string name, bool v) => Get(StringToHash(name)).b = v;
         public void SetBool(int id, bool v) => Get(id).b = v;
-        public bool GetBool(string name) => Get(StringToHash(name)).b;
-        public bool GetBool(int id) => Get(id).b;
-        public void SetFloat(string name, float v) => Get(StringToHash(name)).f = v;
         public void SetFloat(int id, float v) => Get(id).f = v;
-        public float GetFloat(string name) => Get(StringToHash(name)).f;
-        public float GetFloat(int id) => Get(id).f;
         public void SetInteger(string name, int v) => Get(StringToHash(name)).i = v;
         public void SetInteger(int id, int v) => Get(id).i = v;
         public int GetInteger(string name) => Get(StringToHash(name)).i;
-        public int GetInteger(int id) => Get(id).i;
 
         bool Holds(string param, object want)
         {
@@ -201,12 +188,7 @@ namespace UnityEngine
         /// <summary>Name of the state playing now (stand-in extra, for the host and tests); null if none.</summary>
         public string CurrentStateName => current?.name;
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => Info(current);
-        AnimatorStateInfo Info(AnimatorStateStandIn s) => s == null ? default :
-            new AnimatorStateInfo { name = s.name, length = s.length, normalizedTime = s.length > 0f ? stateTime / s.length : 1f };
-
-        /// <summary>Enters the named state at the animator's next update.</summary>
-        public void Play(string stateName) { if (values == null) Rebuild(); pendingPlay = Ctrl?.GetState(stateName); }
+        AnimatorStateInfo Info(AnimatorStateStandIn s) => new AnimatorStateInfo { normalizedTime = s.length > 0f ? stateTime / s.length : 1f };
 
         /// <summary>Each animator gets its own copy of a state's behaviours (made on first use).</summary>
         StateMachineBehaviour Own(StateMachineBehaviour b)
@@ -220,8 +202,10 @@ namespace UnityEngine
         bool Call(AnimatorStateStandIn s, Callback cb)
         {
             int gen = generation;
-            foreach (var b in s.behaviours.ToArray())
+            // Nothing adds behaviours once the host has built the controller, so the list is walked as it is.
+            for (int k = 0; k < s.behaviours.Count; k++)
             {
+                var b = s.behaviours[k];
                 if (b == null) continue;
                 try { cb(Own(b), this, Info(s), 0); }
                 catch (Exception e) { Debug.LogException(e); }
@@ -274,7 +258,7 @@ namespace UnityEngine
             foreach (var s in Ctrl.states)
             {
                 if (s.trigger == null && (s.conditions.Count == 0 || s == current)) continue;
-                if (s.trigger != null && !GetBool(s.trigger)) continue;
+                if (s.trigger != null && !Get(s.triggerHash).b) continue;
                 bool ok = true;
                 foreach (var c in s.conditions) if (!Holds(c.Key, c.Value)) { ok = false; break; }
                 if (ok) return s;
@@ -293,11 +277,10 @@ namespace UnityEngine
                 var d = ctrl.Default();
                 if (d != null && !Enter(d)) return;
             }
-            if (pendingPlay != null) { var p = pendingPlay; pendingPlay = null; if (!Enter(p)) return; }
             var next = Candidate();
             if (next != null)
             {
-                if (next.trigger != null) ResetTrigger(next.trigger);
+                if (next.trigger != null) Get(next.triggerHash).b = false;
                 if (!Enter(next)) return;
             }
             else if (current != null && current.trigger == null && current.conditions.Count > 0)

@@ -1,21 +1,18 @@
-// Stand-in for the Unity engine (UnityEngine): AudioClip, AudioSource and AudioListener. Nothing is heard; a source
+// Stand-in for the Unity engine (UnityEngine): AudioClip and AudioSource. Nothing is heard; a source
 // plays for its clip's length (real time, scaled by pitch) unless it loops. Not the real engine.
 
 namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public float length { get; private set; }
-
-        /// <summary>A silent clip of <paramref name="lengthSeconds"/> (stand-in shortcut for the host's placeholder art).</summary>
-        public static AudioClip Create(string name, float lengthSeconds) => new AudioClip { name = name, length = lengthSeconds };
+        public float length { get; }
     }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f;
-        public bool loop, mute, playOnAwake = true;
+        public float pitch = 1f;
+        public bool loop, playOnAwake = true;
         public int priority = 128;
 
         bool playing;
@@ -43,8 +40,6 @@ namespace UnityEngine
         void OnEnable() { if (playOnAwake && clip != null) Play(); }
         void OnDisable() => Stop();
     }
-
-    public class AudioListener : Behaviour { }
 }
 
 namespace UnityEngine.Audio

@@ -7,17 +7,6 @@ namespace UnityEngine
         public float fieldOfView = 60f, farClipPlane = 1000f;
         public RenderTexture targetTexture;
 
-        /// <summary>The first enabled camera tagged MainCamera.</summary>
-        public static Camera main
-        {
-            get
-            {
-                foreach (var c in Engine.components)
-                    if (c is Camera cam && cam.enabled && Engine.Live(cam) && cam.CompareTag("MainCamera")) return cam;
-                return null;
-            }
-        }
-
         public float aspect => targetTexture != null ? (float)targetTexture.width / targetTexture.height : (float)Screen.width / Screen.height;
         float TanHalf => Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 
@@ -37,6 +26,5 @@ namespace UnityEngine
     {
         public RenderMode renderMode;
         public Camera worldCamera;
-        public float planeDistance = 100f;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Component, Behaviour, MonoBehaviour, coroutines and Invoke. Not the real engine.
+// Stand-in for the Unity engine (UnityEngine): Component, Behaviour, MonoBehaviour, coroutines (WaitForSeconds, nested routines, scene loads) and InvokeRepeating. Not the real engine.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,7 +25,6 @@ namespace UnityEngine
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type t) => go.GetComponent(t);
         public T[] GetComponents<T>() => go.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
     }
@@ -51,25 +50,14 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         #region Coroutines
-        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
-        public Coroutine StartCoroutine(string methodName, object value = null)
-        {
-            var r = value == null ? Engine.Send(this, methodName) : Engine.Send(this, methodName, value);
-            return r is IEnumerator e ? Engine.StartCoroutine(this, e, methodName) : null;
-        }
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine)
         {
             if (routine == null) { Debug.LogError("StopCoroutine: routine is null"); return; }
             if (routine.owner == this) routine.Stop();
         }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in Engine.coroutines) if (c.owner == this && c.routine == routine) c.Stop();
-        }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var c in Engine.coroutines) if (c.owner == this && c.byName == methodName) c.Stop();
-        }
+        /// <summary>Stops the coroutines started by that method name; nothing here starts one by name, so none.</summary>
+        public void StopCoroutine(string methodName) { }
         public void StopAllCoroutines()
         {
             foreach (var c in Engine.coroutines) if (c.owner == this) c.Stop();
@@ -77,7 +65,6 @@ namespace UnityEngine
         #endregion
 
         #region Invoke
-        public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.PendingInvoke { owner = this, method = methodName, due = Time.time + time, rate = -1f });
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Engine.invokes.Add(new Engine.PendingInvoke { owner = this, method = methodName, due = Time.time + time, rate = repeatRate });
         public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
@@ -91,7 +78,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string byName;
         internal bool done;
         internal object wait;
         internal int waitFrame;
@@ -106,22 +92,11 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal string scene;
         internal bool additive;
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

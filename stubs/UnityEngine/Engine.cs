@@ -27,12 +27,9 @@ namespace UnityEngine
         public static Action<string> Log = Console.WriteLine;
         /// <summary>Runs each frame after the EngineUpdate pass, before LateUpdate (tweens, physics triggers).</summary>
         public static event Action SystemsUpdate;
-        /// <summary>Name of the last scene loaded as a single scene.</summary>
-        public static string LoadedScene { get; private set; } = "";
 
         #region Host API
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
-        public static void ClearScenes() => scenes.Clear();
 
         /// <summary>Loads a scene now: a single load first destroys every root not kept by DontDestroyOnLoad.</summary>
         public static void LoadScene(string name, bool additive)
@@ -43,7 +40,6 @@ namespace UnityEngine
                 foreach (var go in objects.ToArray())
                     if (!go.destroyed && go.transform.parentRef == null && !go.dontDestroy) DestroyNow(go);
                 Compact();
-                LoadedScene = name;
             }
             Build(build);
         }
@@ -88,7 +84,7 @@ namespace UnityEngine
                 var c = unstarted[i];
                 if (c.started || !c.awoken || !c.IsEnabled || !Live(c)) continue;
                 c.started = true;
-                if (Send(c, "Start") is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, null);
+                if (Send(c, "Start") is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e);
             }
             unstarted.RemoveAll(c => c.started || c.destroyed);
             for (int i = 0, n = updaters.Count; i < n; i++)
@@ -96,7 +92,7 @@ namespace UnityEngine
                 var c = updaters[i];
                 if (c.started && c.IsEnabled && Live(c)) Guard(c.update);
             }
-            RunCoroutines(false);
+            RunCoroutines();
             foreach (var i in invokes.ToArray())
             {
                 if (!Object.Alive(i.owner)) { invokes.Remove(i); continue; }
@@ -112,7 +108,6 @@ namespace UnityEngine
                 var c = lateUpdaters[i];
                 if (c.started && c.IsEnabled && Live(c)) Guard(c.lateUpdate);
             }
-            RunCoroutines(true);
             for (bool any = true; any;)
             {
                 any = false;
@@ -122,7 +117,7 @@ namespace UnityEngine
             Compact();
             foreach (var op in loads.ToArray())
             {
-                if (op.progress < 0.9f || !op.allowSceneActivation) { op.progress = 0.9f; continue; }
+                if (op.progress < 0.9f) { op.progress = 0.9f; continue; }
                 loads.Remove(op);
                 LoadScene(op.scene, op.additive);
                 op.progress = 1f; op.isDone = true;
@@ -137,8 +132,8 @@ namespace UnityEngine
             objects.Clear(); coroutines.Clear(); invokes.Clear();
             foreach (var l in Lists) l.Clear();
             destroyQueue.Clear(); loads.Clear(); pendingWake.Clear();
-            building = 0; LoadedScene = "";
-            Time.Reset(); Input.Reset(); Screen.Reset(); PlayerPrefs.DropCache();
+            building = 0;
+            Time.Reset(); Input.Reset(); Screen.Reset(); Random.Reset(); PlayerPrefs.DropCache();
             Resetting?.Invoke();
         }
         /// <summary>For other stand-ins: clear your static state when the engine is reset.</summary>
@@ -146,11 +141,6 @@ namespace UnityEngine
 
         /// <summary>Calls a method by name (any access, base classes too) if the component has it.</summary>
         public static object SendMessageTo(Component c, string method, params object[] args) => Send(c, method, args);
-
-        /// <summary>Sends OnApplicationPause(paused) to every live component.</summary>
-        public static void ApplicationPause(bool paused) => Each("OnApplicationPause", paused);
-        /// <summary>Sends OnApplicationQuit to every live component.</summary>
-        public static void ApplicationQuit() => Each("OnApplicationQuit");
         #endregion
 
         #region Messages
@@ -182,12 +172,6 @@ namespace UnityEngine
 
         internal static void LogException(Exception e) => Log("[Exception] " + e);
         static void Guard(Action a) { try { a(); } catch (Exception e) { LogException(e); } }
-
-        static void Each(string message, params object[] args)
-        {
-            foreach (var c in components.ToArray())
-                if (c.started && c.IsEnabled && Live(c)) Send(c, message, args);
-        }
 
         /// <summary>A bound call of the component's parameterless void method, or null.</summary>
         static Action Bind(Component c, string name)
@@ -325,10 +309,10 @@ namespace UnityEngine
         #endregion
 
         #region Coroutines
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string byName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
-            var co = new Coroutine { owner = owner, routine = routine, byName = byName };
+            var co = new Coroutine { owner = owner, routine = routine };
             if (!owner.go.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
@@ -348,33 +332,29 @@ namespace UnityEngine
             }
             catch (Exception e) { co.done = true; LogException(e); return; }
             var y = co.routine.Current;
-            co.wait = y; co.waitFrame = Time.frameCount + (inEndPass && y is WaitForEndOfFrame ? 1 : 0);
+            co.wait = y; co.waitFrame = Time.frameCount;
             if (y is WaitForSeconds w) co.waitUntil = Time.time + w.seconds;
-            else if (y is IEnumerator e) co.wait = co.child = StartCoroutine(co.owner, e, null);
+            else if (y is IEnumerator e) co.wait = co.child = StartCoroutine(co.owner, e);
         }
 
-        static bool Ready(Coroutine co, bool endOfFrame)
+        static bool Ready(Coroutine co)
         {
-            if (co.wait is WaitForEndOfFrame) return endOfFrame && Time.frameCount >= co.waitFrame;
-            if (endOfFrame || co.waitFrame >= Time.frameCount) return false;   // at most one resume a frame
+            if (co.waitFrame >= Time.frameCount) return false;   // at most one resume a frame
             if (co.wait is Coroutine c) return c.done;
             if (co.wait is AsyncOperation op) return op.isDone;
             return !(co.wait is WaitForSeconds) || Time.time >= co.waitUntil;
         }
 
         /// <summary>Resumes every coroutine whose wait is over; a parent resumes in the frame its child ends.</summary>
-        static bool inEndPass;
-        static void RunCoroutines(bool endOfFrame)
+        static void RunCoroutines()
         {
-            inEndPass = endOfFrame;
             for (bool any = true; any;)
             {
                 any = false;
                 foreach (var co in coroutines.ToArray())
-                    if (!co.done && Object.Alive(co.owner) && Ready(co, endOfFrame)) { Step(co); any = true; }
+                    if (!co.done && Object.Alive(co.owner) && Ready(co)) { Step(co); any = true; }
                 coroutines.RemoveAll(co => co.done || !Object.Alive(co.owner));
             }
-            inEndPass = false;
         }
         #endregion
 

@@ -5,41 +5,28 @@ namespace UnityEngine
 {
     public static class Input
     {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>(), tapped = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();   // keys pressed this frame (held for it only)
         static bool mouseHeld;
 
         #region Host side
-        /// <summary>Holds or releases a key; a change shows as GetKeyDown/GetKeyUp this frame.</summary>
-        public static void SetKey(KeyCode key, bool isHeld)
-        {
-            if (isHeld && held.Add(key)) down.Add(key);
-            else if (!isHeld && held.Remove(key)) up.Add(key);
-        }
-        /// <summary>Presses a key for this frame only: down and held now, up next frame.</summary>
-        public static void PressKeyThisFrame(KeyCode key) { SetKey(key, true); tapped.Add(key); }
+        /// <summary>Presses a key for this frame only: down and held now, released at the frame's end.</summary>
+        public static void PressKeyThisFrame(KeyCode key) => pressed.Add(key);
         /// <summary>Sets the left mouse button and the pointer position (pixels, origin bottom left).</summary>
         public static void SetMouse(bool buttonDown, Vector3 screenPosition)
         {
             mousePosition = screenPosition;
             mouseHeld = buttonDown;
         }
-        internal static void EndFrame()
-        {
-            down.Clear(); up.Clear();
-            foreach (var k in tapped) if (held.Remove(k)) up.Add(k);
-            tapped.Clear();
-        }
+        internal static void EndFrame() => pressed.Clear();
         internal static void Reset()
         {
-            held.Clear(); down.Clear(); up.Clear(); tapped.Clear();
+            pressed.Clear();
             mouseHeld = false; mousePosition = Vector3.zero;
         }
         #endregion
 
-        public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool anyKey => held.Count > 0 || mouseHeld;
+        public static bool GetKeyDown(KeyCode key) => pressed.Contains(key);
+        public static bool anyKey => pressed.Count > 0 || mouseHeld;
         public static Vector3 mousePosition { get; private set; }
     }
 

@@ -23,25 +23,24 @@ namespace UnityEngine
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f, angularSpeed = 120f, stoppingDistance;
-        public bool updateRotation = true, isStopped;
+        public bool updateRotation = true;
         public Vector3 velocity { get; private set; }
         public bool hasPath { get; private set; }
         public bool pathPending => false;
         public bool isOnOffMeshLink => false;
         Vector3 dest;
 
-        public Vector3 destination { get => dest; set => SetDestination(value); }
         public bool SetDestination(Vector3 target) { dest = target; hasPath = true; return true; }
         public float remainingDistance => hasPath ? Vector3.Distance(transform.position, dest) : 0f;
-        public void Stop() => isStopped = true;
-        public void Resume() => isStopped = false;
+        /// <summary>Nothing stops an agent here (the game never calls Stop), so there is nothing to resume.</summary>
+        public void Resume() { }
         public void ResetPath() { hasPath = false; velocity = Vector3.zero; }
         public bool Warp(Vector3 position) { transform.position = position; ResetPath(); return true; }
 
         internal override void EngineUpdate()
         {
             velocity = Vector3.zero;
-            if (!hasPath || isStopped) return;
+            if (!hasPath) return;
             Vector3 to = dest - transform.position;
             float dist = to.magnitude;
             if (dist <= Mathf.Max(stoppingDistance, 1e-4f)) return;

@@ -12,7 +12,6 @@ namespace UnityEngine
         bool playing;
 
         public bool isPlaying => playing;
-        public bool isStopped => !playing;
 
         /// <summary>Starts it (and its children) from time 0; one already playing carries on.</summary>
         public void Play(bool withChildren = true)

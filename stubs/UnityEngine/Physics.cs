@@ -92,8 +92,6 @@ namespace UnityEngine
         public Vector3 point, normal;
         public float distance;
         public Collider collider { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public static class Physics
@@ -152,14 +150,14 @@ namespace UnityEngine
             var now = new HashSet<(Collider, Collider)>();
             var entered = new List<(Collider, Collider)>();
             var bs = all.ConvertAll(c => c.bounds);
-            var rbs = all.ConvertAll(c => c.attachedRigidbody);
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider a = all[i], b = all[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
                     if (!bs[i].Intersects(bs[j]) || a.gameObject == b.gameObject) continue;
-                    if (rbs[i] != null && rbs[i] == rbs[j]) continue;
+                    var rb = a.attachedRigidbody;
+                    if (rb != null && rb == b.attachedRigidbody) continue;
                     if (!a.Overlaps(b)) continue;
                     var key = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
                     now.Add(key);

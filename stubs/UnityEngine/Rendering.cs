@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): renderers, materials, meshes, textures, sprites, TextMesh and Gizmos.
+// Stand-in for the Unity engine (UnityEngine): renderers, materials, meshes, render textures, sprites, TextMesh and Gizmos.
 // Nothing is drawn; they hold what the game sets. Not the real engine.
 using System.Collections.Generic;
 
@@ -25,9 +25,7 @@ namespace UnityEngine
         public void SetColor(string n, Color c) => props[n] = c;
         public Color GetColor(string n) => props.TryGetValue(n, out var v) && v is Color c ? c : Color.white;
         public void SetFloat(string n, float f) => props[n] = f;
-        public float GetFloat(string n) => props.TryGetValue(n, out var v) && v is float f ? f : 0f;
         public void SetVector(string n, Vector4 v) => props[n] = v;
-        public Vector4 GetVector(string n) => props.TryGetValue(n, out var v) && v is Vector4 f ? f : default;
     }
 
     public class Mesh : Object
@@ -41,11 +39,6 @@ namespace UnityEngine
     public class Texture : Object
     {
         public int width, height;
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
     public class RenderTexture : Texture

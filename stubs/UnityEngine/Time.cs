@@ -10,7 +10,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale
@@ -23,22 +22,19 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = dt; deltaTime = dt * scale;
-            time += deltaTime; unscaledTime += dt; realtimeSinceStartup += dt;
+            time += deltaTime; realtimeSinceStartup += dt;
         }
         internal static void Reset()
         {
-            scale = 1f; deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f; frameCount = 0;
+            scale = 1f; deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0f; frameCount = 0;
         }
     }
 
     public static class Debug
     {
         public static void Log(object message) => Engine.Log(message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Engine.Log("[Warning] " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Engine.Log("[Error] " + message);
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception e) => Engine.LogException(e);
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
     }

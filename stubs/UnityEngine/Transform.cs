@@ -28,11 +28,9 @@ namespace UnityEngine
             get => parentRef == null ? lr : parentRef.rotation * lr;
             set => lr = parentRef == null ? value : Quaternion.Inverse(parentRef.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentRef == null ? ls : Vector3.Scale(parentRef.lossyScale, ls);
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -45,7 +43,6 @@ namespace UnityEngine
             p = Quaternion.Inverse(lr) * (p - lp);
             return new Vector3(ls.x != 0 ? p.x / ls.x : 0, ls.y != 0 ? p.y / ls.y : 0, ls.z != 0 ? p.z / ls.z : 0);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
         #region Hierarchy
         public Transform parent { get => parentRef; set => SetParent(value, true); }
@@ -53,26 +50,11 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-        public int GetSiblingIndex() => parentRef == null ? 0 : parentRef.children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if (parentRef == null) return;
             var l = parentRef.children; l.Remove(this);
             l.Insert(Mathf.Clamp(index, 0, l.Count), this);
-        }
-
-        /// <summary>Finds a descendant by name or by a path of names separated by '/'.</summary>
-        public Transform Find(string path)
-        {
-            Transform t = this;
-            foreach (var part in path.Split('/'))
-            {
-                Transform next = null;
-                foreach (var c in t.children) if (c.gameObject.objName == part) { next = c; break; }
-                if (next == null) return null;
-                t = next;
-            }
-            return t;
         }
 
         public void SetParent(Transform p) => SetParent(p, true);
@@ -102,7 +84,6 @@ namespace UnityEngine
 
         #region Moving
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) => RotateBy(Quaternion.Euler(eulers), relativeTo);
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => RotateBy(Quaternion.Euler(x, y, z), relativeTo);
         public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) => RotateBy(Quaternion.AngleAxis(angle, axis), relativeTo);
         void RotateBy(Quaternion q, Space relativeTo)
         {
@@ -116,7 +97,6 @@ namespace UnityEngine
             rotation = q * rotation;
         }
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
