@@ -1,4 +1,4 @@
 public enum GameState
 {
-    Started, Chase, TransitionToShowdown, Showdown, TransitionToChase
+    Chase, TransitionToShowdown, Showdown, TransitionToChase
 }

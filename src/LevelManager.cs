@@ -105,10 +105,10 @@ public class LevelManager : MonoBehaviour
 	public int StudsCount
 	{
 		get { return studsCount; }
-		// A negative total is floored at 0. The amount the player actually held is kept in
+		// A total of 0 or less is floored at 0. The amount the player actually held is kept in
 		// remainingStuds, so ObstacleHit can scatter only that many studs instead of the full
 		// penalty. remainingStuds is only updated on this path.
-		set { if (value < 0) { remainingStuds = studsCount; studsCount = 0; } else { studsCount = value; } }
+		set { if (value <= 0) { remainingStuds = studsCount; studsCount = 0; } else { studsCount = value; } }
 	}
 
 
@@ -245,12 +245,12 @@ public class LevelManager : MonoBehaviour
 		LightingManager.Instance.SetupLighting(ConflictManager.Instance.location);
 
 		SetupCharacters();
-		UIPickupManager.Instance.Setup();
 		foreach (Location location in locations)
 		{
 			location.Initialize();
 		}
 		SetupLevel(ConflictManager.Instance.location);
+		UIPickupManager.Instance.Setup();
 		TutorialManager.Instance.Init();
 	}
 
@@ -323,6 +323,7 @@ public class LevelManager : MonoBehaviour
 		contentHead.CachedTransform.SetParent(segmentHead.cachedTransform, false);
 		contentHead.CachedTransform.localPosition = Vector3.zero;
 		contentHead.OnDoReset();
+		SetupContentPickups(contentHead);
 		segmentHead.content = contentHead;
 
 		LevelContent contentTail = PersistedData.Instance.TutorialCL1ContentShown ? currentLocation.NewLevelContent(true, false) : tutorial.NewLevelContent();
@@ -331,6 +332,7 @@ public class LevelManager : MonoBehaviour
 		contentTail.CachedTransform.SetParent(tailSegment.cachedTransform, false);
 		contentTail.CachedTransform.localPosition = Vector3.zero;
 		contentTail.OnDoReset();
+		SetupContentPickups(contentTail);
 		tailSegment.content = contentTail;
 
 		headSegment.nextSegment = segmentHead;
@@ -882,7 +884,7 @@ public class LevelManager : MonoBehaviour
 			speedBoostT = 0.9f;
 		}
 		// The setter must run before OnHitStudLoss, because it fills remainingStuds when the
-		// penalty exceeds the current total. Example: 60 studs with a penalty of 100 leaves 0
+		// penalty reaches the current total. Example: 60 studs with a penalty of 100 leaves 0
 		// studs and remainingStuds of 60.
 		StudsCount -= onHitStudPunish;
 		UIPickupManager.Instance.GuiStudCount -= onHitStudPunish;
@@ -1005,6 +1007,7 @@ public class LevelManager : MonoBehaviour
 				// segment to be streamed.
 				LevelContent cl2ToCL1ContentHead = currentLocation.NewLevelContent(showdownsCount == 0, false);
 				cl2ToCL1ContentHead.OnDoReset();
+				SetupContentPickups(cl2ToCL1ContentHead);
 				cl2ToCL1ContentHead.CachedTransform.SetParent(tailSegment.cachedTransform, false);
 				cl2ToCL1ContentHead.CachedTransform.localPosition = Vector3.zero;
 				tailSegment.content = cl2ToCL1ContentHead;

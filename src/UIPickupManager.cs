@@ -90,7 +90,7 @@ public class UIPickupManager : MonoBehaviour {
     private int guiAmmoCount;
     private int guiBlueprintCount;
     /// <summary>
-    /// Holds the stud count from just before a negative set clamped it to zero. LoseStudParticle
+    /// Holds the stud count from just before a set to zero or below clamped it to zero. LoseStudParticle
     /// scatters this amount when the counter is empty.
     /// </summary>
     private int guiRemainingStuds;
@@ -110,7 +110,7 @@ public class UIPickupManager : MonoBehaviour {
     public static UIPickupManager Instance { get { return instance; } }
 
     /// <summary>
-    /// A negative value means more studs were lost than shown. For example, with 30 shown, setting
+    /// A value of zero or below means all shown studs were lost. For example, with 30 shown, setting
     /// -20 stores 30 as remaining and shows 0.
     /// </summary>
     public int GuiStudCount
@@ -118,7 +118,7 @@ public class UIPickupManager : MonoBehaviour {
         get { return guiStudCount; }
         set
         {
-            if (value < 0)
+            if (value <= 0)
             {
                 guiRemainingStuds = guiStudCount;
                 guiStudCount = 0;
@@ -248,7 +248,7 @@ public class UIPickupManager : MonoBehaviour {
 
    /// <summary>
    /// Same timing as the blueprint handler, but the counter is only hidden while the game state is
-   /// Started. In any other state it stays up and is checked again next period.
+   /// Chase. In any other state it stays up and is checked again next period.
    /// </summary>
    void AmmoVisibilityHandler()
     {
@@ -261,7 +261,7 @@ public class UIPickupManager : MonoBehaviour {
                 ammoVisibilityTime = 0;
                 if (ammoLastFrame != LevelManager.Instance.AmmoCount)
                     ammoLastFrame = LevelManager.Instance.AmmoCount;
-                else if(LevelManager.Instance.gameState == GameState.Started )
+                else if(LevelManager.Instance.gameState == GameState.Chase )
                 {
 
                     ShowHideAmmoCollected(false);
@@ -560,12 +560,13 @@ public class UIPickupManager : MonoBehaviour {
 
     /// <summary>
     /// Pickups come from the pool and are re-parented, so fields left over from an earlier use stay
-    /// unless the caller assigns them.
+    /// unless the caller assigns them; only loseStuds is cleared here, since LoseStudParticle alone sets it.
     /// </summary>
     UIPickup NewPickup(Transform parent)
     {
         UIPickup pickup = PoolManager.instance.GetPoolable<UIPickup>();
         pickup.transform.SetParent(parent);
+        pickup.loseStuds = false;
         return pickup.GetComponent<UIPickup>();
     }
 

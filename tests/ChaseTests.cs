@@ -11,9 +11,10 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class ChaseTests
 {
-    static LevelManager Chase()
+    static LevelManager Chase(bool tutorialRoadSeen = false)
     {
         TestGame.Boot();
+        PersistedData.Instance.TutorialCL1ContentShown = tutorialRoadSeen;
         TestGame.Run("wait 3", "click EnterGame");
         TestGame.Until(() => GameManager.Instance.CurrentAppState == AppState.Game, 60f);
         HostGame.Wait(0.5f);
@@ -77,9 +78,24 @@ public class ChaseTests
         Place<SolidObstacle>(level, "SolidObstacle");
         Assert.Equal(0, level.StudsCount);
         Assert.Equal(drops + (level.onHitStudPunish + held) / level.studValues[0], Drops(level));
+        // Exactly the punishment held: all of it scatters.
+        level.StudsCollected(StudType.Silver, level.onHitStudPunish / level.studValues[0]);
+        drops = Drops(level);
+        Place<SolidObstacle>(level, "SolidObstacle");
+        Assert.Equal(drops + level.onHitStudPunish / level.studValues[0], Drops(level));
         TestGame.Run("click ResumeButton");
         TestGame.Until(() => level.Speed == 0, 1.5f);
         TestGame.Until(() => level.Speed > 0, 1f);
+
+        // The lost studs' icons go back to the pool; the ammo icons drawn from it again still count,
+        // and the ammo counter hides once no more comes, so the blueprint counter can show.
+        UIPickupManager gui = UIPickupManager.Instance;
+        TestGame.Until(() => level.AmmoCount > 1, 30f);
+        TestGame.Until(() => HostGame.Run("state").Contains("text Ammo: " + level.AmmoCount), 5f);
+        TestGame.Until(() => level.BlueprintCount > 0, 30f);
+        TestGame.Until(() => gui.blueprintShowHide.transform.localPosition == gui.blueprintShowHide.showPosition, 2f);
+        Assert.Same(gui.GetSprite(PickupType.Blueprint), gui.iconBlueprintCollected.sprite);
+        Assert.NotSame(gui.blueprints[6], gui.iconBlueprintCollected.sprite);
     }
 
     [Fact]
@@ -135,7 +151,11 @@ public class ChaseTests
     [Fact]
     public void SegmentsRecycleAsTheRoadMoves()
     {
-        LevelManager level = Chase();
+        LevelManager level = Chase(true);
+        LevelSegment first = ((LevelSegment)Get(level, "headSegment")).nextSegment;
+        PickupType[] advanced = first.content.typeOfAdvancedPickups.Concat(first.nextSegment.content.typeOfAdvancedPickups).ToArray();
+        Assert.NotEmpty(advanced);
+        Assert.DoesNotContain(PickupType.Stud, advanced);
         TestGame.Run("key Space");
         Location location = level.locations.Single(l => l.locationType == ConflictManager.Instance.location);
         var heads = new System.Collections.Generic.List<LevelSegment>();
