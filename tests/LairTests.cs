@@ -53,6 +53,8 @@ public class LairTests
         BootLair(600);
         Collider pit = HostGame.Find("BallPit").GetComponent<Collider>();
         Assert.False(pit.enabled);
+        SpriteRenderer marker = HostGame.Find("BallPitMarker").GetComponent<SpriteRenderer>();
+        Assert.False(marker.enabled);
 
         TestGame.Run("click BallPitPriceTag(Clone)", "wait 1");
         Assert.Equal(100, PersistedData.Instance.StudsCount);
@@ -60,6 +62,7 @@ public class LairTests
         Assert.True(PersistedData.Instance.IsBlingUnlocked(Bling.BallPit));
         Assert.Null(HostGame.Find("BallPitPriceTag(Clone)"));
         Assert.True(pit.enabled);
+        Assert.True(marker.enabled);
 
         Transform count = HostGame.Find("PiggyBankCount").transform;
         TestGame.Run("click DanceFloorPriceTag(Clone)");

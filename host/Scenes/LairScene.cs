@@ -102,7 +102,7 @@ public static class LairScene
 
     /// <summary>
     /// A decoration node: tap collider (a box one follows the unlock), model, vehicle anchor, unlock
-    /// effect and, when priced, its own price tag.
+    /// effect and, when priced, its own price tag and a marker that shows once it is unlocked.
     /// </summary>
     static T Bling<T>(string name, Transform stage, Vector3 position, Anim vehicleAnimation, bool priced) where T : LairBlingController
     {
@@ -114,12 +114,21 @@ public static class LairScene
         GameObject effect = Obj(name + "UnlockEffect");
         Engine.MakePrefab(effect);
         GameObject anchor = Obj(name + "Anchor", go.transform, new Vector3(0f, 0f, -2.5f));
-        return Add<T>(go, "model", Model(name + "Model", go.transform, Vector3.zero), "unlockEffect", effect,
+        T bling = Add<T>(go, "model", Model(name + "Model", go.transform, Vector3.zero), "unlockEffect", effect,
             "unlockEffectAnchor", Obj(name + "EffectAnchor", go.transform, Vector3.up).transform,
             "priceTagPrefab", priced ? PriceTag(name + "PriceTag") : null,
             "priceTagParent", Obj(name + "PriceTagParent", go.transform, new Vector3(0f, 2.5f, 0f)).transform,
             "vehicleAnimation", vehicleAnimation, "_vehicleAnchor", anchor.transform,
             "blingUnlockedMaterial", Mat(name + "Unlocked"), "blingLockedMaterial", Mat(name + "Locked"));
+        if (priced)
+        {
+            // Where the price tag was: a 2D marker shown once the bling is bought.
+            GameObject marker = Obj(name + "Marker", go.transform, new Vector3(0f, 2.5f, 0f));
+            Add<SpriteRenderer>(marker, "sprite", new Sprite(name + "Marker"));
+            marker.AddComponent<BoxCollider2D>();
+            Add<IsBlingUnlockedToggleController>(marker, "blingType", Get(bling, "blingType"));
+        }
+        return bling;
     }
 
     /// <summary>A world-space price tag prefab; each bling has its own, so a clone's name tells which one it is.</summary>

@@ -223,6 +223,7 @@ public static class MainBakedScene
         Image background = Img("TutorialBackground", canvasTransform);
         background.gameObject.SetActive(false);
         GameObject arrows = Img("TutorialArrows", canvasTransform, -200f, -250f).gameObject;
+        Add<TutorialGUIArrow>(Img("TutorialRisingArrow", arrows.transform).gameObject, "movementCurve", Rise());
         arrows.SetActive(false);
         GameObject attackArrow = Img("TutorialAttackArrow", canvasTransform, 300f, -250f).gameObject;
         attackArrow.SetActive(false);
@@ -473,7 +474,8 @@ public static class MainBakedScene
 
     /// <summary>
     /// Each character with its animator (and the AniEventHandler its events call) on a child, two
-    /// props and a flame; all start hidden until CharacterManager selects one.
+    /// props that its animator shows and hides, and a flame; all start hidden until CharacterManager
+    /// selects one.
     /// </summary>
     static Character[] Crew(Transform parent, string prefix, CharacterHost host, CharacterName[] names)
     {
@@ -484,7 +486,7 @@ public static class MainBakedScene
             GameObject character = Obj(name, parent);
             GameObject model = Obj(name + "Model", character.transform);
             Animator animator = Add<Animator>(model, "runtimeAnimatorController", CharacterAnimators.Controller(names[i]));
-            model.AddComponent<AniEventHandler>();
+            Add<AniEventHandler>(model, "sfxCategory", SfxCategory.Car);
             GameObject flame = Obj(name + "Flame", character.transform, new Vector3(0f, 0.5f, -1.5f));
             Look(flame);
             crew[i] = Add<Character>(character, "characterHost", host, "characterName", names[i],
@@ -499,7 +501,7 @@ public static class MainBakedScene
     static GameObject Prop(string name, Transform parent)
     {
         GameObject prop = Obj(name, parent, new Vector3(0.3f, 1f, 0f));
-        Look(prop);
+        Look(prop).enabled = false;
         return prop;
     }
 

@@ -52,6 +52,7 @@ namespace UnityEngine
 
     /// <summary>Only switched on and off by the game (2D physics is not simulated).</summary>
     public class Collider2D : Behaviour { }
+    public class BoxCollider2D : Collider2D { }
 
     public class Rigidbody : Component
     {
