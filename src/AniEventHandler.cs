@@ -25,7 +25,7 @@ public class AniEventHandler : MonoBehaviour {
     public void RobinStuntAttack()
     {
         LevelManager.Instance.playerCar.characterManager.CurrentCharacter.ThrowProp(1);
-        AudioController.Instance.PlayAudio(SfxCategory.Character, (int)SfxCharacters.RobinTaunt);
+        AudioController.Instance.PlayAudio(Microfig.Robin, (int)SfxCharacters.RobinTaunt);
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using DarkTonic.MasterAudio;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -11,11 +12,14 @@ using Object = UnityEngine.Object;
 /// </summary>
 public class ChaseTests
 {
-    static LevelManager Chase(bool tutorialRoadSeen = false)
+    static LevelManager Chase(bool tutorialRoadSeen = false, bool asRobin = false)
     {
         TestGame.Boot();
         PersistedData.Instance.TutorialCL1ContentShown = tutorialRoadSeen;
-        TestGame.Run("wait 3", "click EnterGame");
+        TestGame.Run("wait 3");
+        if (asRobin)
+            TestGame.Run("press Lever", "drag 0.5 0", "release", "wait 1");
+        TestGame.Run("click EnterGame");
         TestGame.Until(() => GameManager.Instance.CurrentAppState == AppState.Game, 60f);
         HostGame.Wait(0.5f);
         return LevelManager.Instance;
@@ -123,7 +127,7 @@ public class ChaseTests
     [Fact]
     public void StuntTriggersPayOneTwoFiveAndBoostPadsFireOncePerReset()
     {
-        LevelManager level = Chase();
+        LevelManager level = Chase(asRobin: true);
         foreach (int reward in new[] { 1, 2, 5 })
         {
             int before = level.StudsCount;
@@ -131,7 +135,12 @@ public class ChaseTests
             Assert.Equal(before + reward * level.studValues[0], level.StudsCount);
         }
 
+        // Robin's stunt whooshes, throws his prop and taunts through its animation events.
+        MasterAudio.PlayedGroups.Clear();
         TestGame.Run("key Space", "wait 1");
+        Assert.Equal("PlayerRobinProp1(Clone)", level.playerCar.throwOrigin.GetChild(0).name);
+        Assert.Contains("Car_DoppleShortWhoosh", MasterAudio.PlayedGroups);
+        Assert.Contains("Robin_RobinTaunt", MasterAudio.PlayedGroups);
         BoostPad pad = Place<BoostPad>(level, "BoostPad");
         Assert.True(level.SpeedEffectActive);
         HostGame.Wait(0.5f);
