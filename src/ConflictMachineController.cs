@@ -116,7 +116,7 @@ public class ConflictMachineController : LairActivityController
     {
         base.Show(sceneController, stageController);
 
-        StartCoroutine(PrepareShow());
+        StartCoroutine("PrepareShow");
     }
 
     /// <summary>
@@ -333,8 +333,7 @@ public class ConflictMachineController : LairActivityController
 	
 	private IEnumerator PrepareHide()
     {
-        // The string form stops only coroutines that were started by name. PrepareShow was started
-        // with an IEnumerator, so this call does not stop it.
+        // Show starts PrepareShow by name, so the string form stops it.
         StopCoroutine("PrepareShow");
 
         //---| Initial values |---//
@@ -410,7 +409,7 @@ public class ConflictMachineController : LairActivityController
     /// </summary>
     private void CreateElementManagers()
     {
-        selectedCharacter = sceneController.stageManager.vehicle.currentCharacter;
+        selectedCharacter = Utilities.ConvertMicroFigTo(PersistedData.Instance.SelectedPlayableMicrofig);
         if (Utilities.IsCharacterSuperHero(selectedCharacter))
         {
             conflictElementTypes = new[] { typeof(Villain), typeof(LocationType), typeof(ConflictType) };

@@ -96,13 +96,15 @@ public class ConflictMachineTests
         match.villain = Villain.None;
         match.location = LocationType.None;
         match.conflictType = ConflictType.None;
+        // Back before a build method is picked, then reopened: the match still launches once.
+        TestGame.Run("click MachineBackButton", "wait 2", "click ConflictMachine", "wait 6");
         TestGame.Run("click MachineRandomizeButton", "wait 5");
         Assert.Null(HostGame.Find("MachineBackButton"));
         TestGame.Until(() => GameManager.Instance.CurrentAppState == AppState.Game, 60f);
         Assert.Equal(Villain.Catwoman, match.villain);
         Assert.Equal(LocationType.City, match.location);
         Assert.Equal(ConflictType.BankRobbery, match.conflictType);
-        Assert.Contains(MMFlurry.Events, e => e.Name == "EnteringGame" && e.Values["RandomMission"] == "True");
+        Assert.Single(MMFlurry.Events, e => e.Name == "EnteringGame" && e.Values["RandomMission"] == "True");
     }
 
     [Fact]

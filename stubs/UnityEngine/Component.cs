@@ -56,8 +56,18 @@ namespace UnityEngine
             if (routine == null) { Debug.LogError("StopCoroutine: routine is null"); return; }
             if (routine.owner == this) routine.Stop();
         }
-        /// <summary>Stops the coroutines started by that method name; nothing here starts one by name, so none.</summary>
-        public void StopCoroutine(string methodName) { }
+        /// <summary>Starts the named method's routine (any access, no arguments); StopCoroutine(name) can stop it.</summary>
+        public Coroutine StartCoroutine(string methodName)
+        {
+            var co = Engine.Send(this, methodName) is IEnumerator e ? Engine.StartCoroutine(this, e) : null;
+            if (co != null) co.byName = methodName;
+            return co;
+        }
+        /// <summary>Stops only the coroutines started by that method name.</summary>
+        public void StopCoroutine(string methodName)
+        {
+            foreach (var c in Engine.coroutines) if (c.owner == this && c.byName == methodName) c.Stop();
+        }
         public void StopAllCoroutines()
         {
             foreach (var c in Engine.coroutines) if (c.owner == this) c.Stop();
@@ -78,6 +88,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string byName;
         internal bool done;
         internal object wait;
         internal int waitFrame;
