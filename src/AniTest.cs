@@ -25,7 +25,7 @@ public class AniTest : MonoBehaviour
         }
         if (Input.GetKeyDown(KeyCode.Alpha4))
         {
-            aniManager.TriggerAnimation(LairAnimationManager.LairAnimationType.EatPopcorn);
+            aniManager.ToggleAnimation(LairAnimationManager.LairAnimationType.EatPopcorn, true);
         }
         if (Input.GetKeyDown(KeyCode.Alpha5))
         {

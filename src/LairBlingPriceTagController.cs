@@ -39,8 +39,8 @@ public class LairBlingPriceTagController : MonoBehaviour, IPointerClickHandler {
 
     IEnumerator IEOnPressPriceTagDenied() {
         AudioController.Instance.PlayAudio(SfxCategory.UI, (int)UISfx.UiDenied);
-        // Scales up threefold from the current scale before clicks are allowed again.
-        yield return StartCoroutine(Go.to(transform, 0.25f, new GoTweenConfig().scale(transform.localScale*3f).setEaseType(GoEaseType.BackIn)).waitForCompletion());
+        // Pulses threefold from the current scale and back before clicks are allowed again.
+        yield return StartCoroutine(Go.to(transform, 0.25f, new GoTweenConfig().scale(transform.localScale*3f).setEaseType(GoEaseType.BackPingPong)).waitForCompletion());
         interactable = true;
     }
 

@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>Job 7 (the lair) and job 14's AniTest, on the host booted with a chosen hero.</summary>
 public class LairTests
 {
-    /// <summary>A save where Batman was chosen, then a boot that ends in the lair.</summary>
+    /// <summary>A save where Batman was chosen (his first pair unlocked), then a boot that ends in the lair.</summary>
     static LairVehicleController BootLair(int studs, Bling unlocked = 0, Microfig playable = Microfig.Batman)
     {
         TestGame.FreshSave();
@@ -14,6 +14,9 @@ public class LairTests
         data.InitiallySelectedMicrofigPair = MicrofigPair.Batman_Catwoman;
         data.UnlockPlayableMicrofig(playable);
         data.SelectedPlayableMicrofig = Microfig.Batman;
+        data.UnlockOpponentMicrofig(Microfig.Batman | Microfig.Catwoman);
+        data.UnlockLocationType(LocationType.City);
+        data.UnlockConflictType(ConflictType.BankRobbery);
         data.AddStuds(studs);
         data.UnlockBling(unlocked);
         TestGame.Boot(false);
@@ -62,9 +65,12 @@ public class LairTests
         Assert.True(pit.enabled);
 
         Transform count = HostGame.Find("PiggyBankCount").transform;
+        Transform tag = HostGame.Find("DanceFloorPriceTag(Clone)").transform;
+        Vector3 size = tag.localScale;
         TestGame.Run("click DanceFloorPriceTag(Clone)");
         Assert.NotEmpty(Go.tweensWithTarget(count));
         TestGame.Run("wait 1");
+        Assert.Equal(size, tag.localScale);
         Assert.Equal(100, PersistedData.Instance.StudsCount);
         Assert.False(PersistedData.Instance.IsBlingUnlocked(Bling.DiscoFloor));
         Assert.NotNull(HostGame.Find("DanceFloorPriceTag(Clone)"));
@@ -75,19 +81,16 @@ public class LairTests
     public void ThePlatformSwapsTheCharacterOnceAndALockedOneKeepsTheSelection()
     {
         LairVehicleController vehicle = BootLair(0, playable: Microfig.Batman | Microfig.Robin);
-        vehicle.MoveDownSuperHero(0f);
-        Assert.False(vehicle.MoveDownSuperHero(0.5f));
+        TestGame.Run("press PlatformLever", "drag 0 -0.2");
         Assert.Equal(CharacterName.Batman, vehicle.currentCharacter);
 
-        Assert.True(vehicle.MoveDownSuperHero(1f));
-        Assert.True(vehicle.MoveDownSuperHero(1f));
+        TestGame.Run("drag 0 -0.4");
         Assert.Equal(CharacterName.Robin, vehicle.currentCharacter);
         Assert.Equal(Microfig.Robin, PersistedData.Instance.SelectedPlayableMicrofig);
         Assert.Equal(SuperHero.Robin, ConflictManager.Instance.superHero);
         Assert.Null(HostGame.Find("Batman"));
 
-        vehicle.MoveDownSuperHero(0f);
-        vehicle.MoveDownSuperHero(1f);
+        TestGame.Run("release", "press PlatformLever", "drag 0 -0.6", "release");
         Assert.Equal(CharacterName.TheFlash, vehicle.currentCharacter);
         MaterialSwapper flash = HostGame.Find("TheFlash").GetComponent<MaterialSwapper>();
         Assert.Equal(ElementState.Locked, flash.state);
@@ -95,6 +98,11 @@ public class LairTests
         Assert.All(flash.renderers, r => Assert.Same(flash.lockedMaterial, r.sharedMaterial));
         Assert.NotNull(HostGame.Find("PopcornEaterTheFlash"));
         Assert.Equal(Microfig.Robin, PersistedData.Instance.SelectedPlayableMicrofig);
+        Assert.Equal(SuperHero.Robin, ConflictManager.Instance.superHero);
+
+        // The locked TheFlash stays on the platform; the machine's match is Robin's.
+        TestGame.Run("click ConflictMachine", "wait 6", "click MachineRandomizeButton");
+        TestGame.Until(() => GameManager.Instance.CurrentAppState == AppState.Cinematic, 60f);
         Assert.Equal(SuperHero.Robin, ConflictManager.Instance.superHero);
     }
 
@@ -114,5 +122,7 @@ public class LairTests
         Assert.Equal("SillyIdlePaddleBall", batman.CurrentStateName);
         Assert.Equal("SillyIdlePaddleBall", Anim("HeroPaddleBall").CurrentStateName);
         Assert.Equal("Rest", Anim("HeroBanana").CurrentStateName);
+        TestGame.Run("key Alpha4");
+        Assert.Equal("EatPopcorn", batman.CurrentStateName);
     }
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static SceneKit;
 using Anim = LairAnimationManager.LairAnimationType;
@@ -76,12 +77,18 @@ public static class LairScene
         piggyBank.AddComponent<Image>();
         GameObject count = Obj("PiggyBankCount", piggyBank.transform);
         Add<LairUIPiggyBankController>(piggyBank, "countText", count.AddComponent<Text>());
-        // The platform lever: pulled to the bottom it swaps the character, and it re-arms back at the top.
+        // The platform lever: pulled to the bottom it swaps the character, and it re-arms back at the top, where it
+        // rests: grabbed, it reports that value, and released, it springs back to it.
         GameObject leverObject = Obj("PlatformLever", canvas.transform);
         leverObject.AddComponent<RectTransform>().sizeDelta = new Vector2(100f, 300f);
         Slider lever = Add<Slider>(leverObject, "direction", Slider.Direction.TopToBottom);
         LairVehicleController vehicle = stageManager.vehicle;
         lever.onValueChanged.AddListener(value => vehicle.MoveDownSuperHero(value));
+        EventTrigger leverTrigger = leverObject.AddComponent<EventTrigger>();
+        leverTrigger.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerDown });
+        leverTrigger.triggers[0].callback.AddListener(data => lever.onValueChanged.Invoke(lever.value));
+        leverTrigger.triggers.Add(new EventTrigger.Entry { eventID = EventTriggerType.PointerUp });
+        leverTrigger.triggers[1].callback.AddListener(data => lever.value = 0f);
         Add<SceneCamerasAndCanvasesContainer>(Obj("LairCamerasAndCanvases"), "associatedAppState", AppState.Lair,
             "canvasObjects", new object[] { canvas }, "cameras", new object[] { lairCamera });
     }
