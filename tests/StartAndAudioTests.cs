@@ -117,7 +117,8 @@ public class StartAndAudioTests
     public void AudioTestingKeysDriveTheInGamePlaylist()
     {
         TestGame.Boot();
-        HostGame.Wait(3f);
+        PersistedData.Instance.TutorialCL1DrivingShown = true;
+        TestGame.Run("wait 3", "click EnterGame", "wait 10");
         PlaylistController inGame = Playlist(AudioController.controllerMusicCity);
 
         TestGame.Run("key Alpha1");

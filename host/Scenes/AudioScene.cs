@@ -54,7 +54,6 @@ public static class AudioScene
             "sfxConflictTreeDestruction", Sfx("TreeDestruction", 0, typeof(ConflictSounds)));
         Add<AudioUtilities>(audio);
         Add<SoundManager>(Obj("SoundManager", audio.transform));
-        Add<AudioTesting>(Obj("AudioTesting", audio.transform));
     }
 
     static void Playlist(string controller, string playlist, params string[] clips)

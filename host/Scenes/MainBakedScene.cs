@@ -270,6 +270,7 @@ public static class MainBakedScene
         #region Developer helpers
         GameObject helpers = Obj("DeveloperHelpers");
         helpers.AddComponent<HUDFps>();
+        Add<AudioTesting>(Obj("AudioTesting", helpers.transform));
         GameObject coneTester = Obj("ConeTester", helpers.transform);
         Add<ConeTester>(coneTester, "cone", Cone("TestCone", true), "numCones", 10, "useRigidbodes", true);
         coneTester.SetActive(false);
