@@ -16,11 +16,13 @@ public static class ConflictMachineNode
         Add<BoxCollider>(machine, "size", new Vector3(3f, 3f, 3f));
         ConflictMachineController controller = Add<ConflictMachineController>(machine);
 
-        // The machine's 3D parts: the holo rows, the plate the picks stack on, the launch button.
-        GameObject elementGroup = Obj("ElementGroup", machine.transform, new Vector3(0f, 2f, 0f));
+        // The machine's 3D parts: the holo rows and their frame (at the hologram's origin, where the rows hover
+        // up to 0.15 and a refused pick shakes them), the plate the picks stack on, the launch button.
+        Transform hologram = Obj("Hologram", machine.transform, new Vector3(0f, 2f, 0f)).transform;
+        GameObject elementGroup = Obj("ElementGroup", hologram);
         elementGroup.transform.localScale = new Vector3(0f, 1f, 0f);
         GameObject elementParent = Obj("ElementParent", elementGroup.transform);
-        GameObject elementParent2 = Obj("HoloFrame", machine.transform, new Vector3(0f, 2f, 0f));
+        GameObject elementParent2 = Obj("HoloFrame", hologram);
         elementParent2.transform.localScale = new Vector3(0f, 1f, 0f);
         Look(Obj("HoloFrameMesh", elementParent2.transform), holoFrame);
         GameObject particles = Obj("MachineParticles", machine.transform);
