@@ -320,13 +320,13 @@ public class ConflictMachineController : LairActivityController
             Destroy(tempLastObject);
         }
 
-        if(currentIndex == 0)
+        if(currentIndex < 1)
         {
             StartCoroutine(PrepareHide());
         }
         
 		// At step 0 this runs as well and passes -1, which deactivates every manager while
-		// PrepareHide runs.
+		// PrepareHide runs; below 1 still counts as the first step when the machine reopens.
 		if(buildMethod == BuildMethod.DIY)
 			SetElementManagerIndex(currentIndex - 1);
     }

@@ -892,7 +892,7 @@ public class LevelManager : MonoBehaviour
 		playerCar.OnHitStudLoss(StudType.Silver, remainingStuds, studValues[0], onHitStudPunish);
 		playerCar.animationManager.TriggerHitAnimation();
 		AudioController.Instance.PlayAudio(SfxCategory.Collisions, (int)CollisionSounds.CarCrash);
-		AudioController.Instance.PlayAudio(SfxCategory.Conflict,(int)ConflictSounds.Zoom_Tyre_Squeal_All_Done);
+		AudioController.Instance.PlayAudio(ConflictManager.Instance.conflictType,(int)ConflictSounds.Zoom_Tyre_Squeal_All_Done);
 		if(!ConflictManager.Instance.playingAsVillain)
 		{
 			AudioController.Instance.PlayAudio(Utilities.ConvertSuperHeroTo(ConflictManager.Instance.superHero), (int)HeroSounds.HurtSmall_Mouth);

@@ -74,6 +74,7 @@ public class ChaseTests
         level.StudsCollected(StudType.Silver, 15);
         int held = level.StudsCount, hud = HudStuds(), drops = Drops(level);
         Place<SolidObstacle>(level, "SolidObstacle");
+        Assert.Contains(ConflictManager.Instance.conflictType + "_Zoom_Tyre_Squeal_All_Done", MasterAudio.PlayedGroups);
         Assert.Equal(held - level.onHitStudPunish, level.StudsCount);
         Assert.True(HudStuds() < hud);
         Assert.Equal(drops + level.onHitStudPunish / level.studValues[0], Drops(level));

@@ -98,6 +98,11 @@ public class ConflictMachineTests
         match.conflictType = ConflictType.None;
         // Back before a build method is picked, then reopened: the match still launches once.
         TestGame.Run("click MachineBackButton", "wait 2", "click ConflictMachine", "wait 6");
+        // A DIY back at the first step, then reopened: back still leaves.
+        TestGame.Run("click MachineDIYButton", "wait 3", "click MachineBackButton", "wait 2", "click ConflictMachine", "wait 6");
+        TestGame.Run("click MachineBackButton", "wait 2");
+        Assert.Null(HostGame.Find("ConflictMachineScreen"));
+        TestGame.Run("click ConflictMachine", "wait 6");
         TestGame.Run("click MachineRandomizeButton", "wait 5");
         Assert.Null(HostGame.Find("MachineBackButton"));
         TestGame.Until(() => GameManager.Instance.CurrentAppState == AppState.Game, 60f);
