@@ -117,8 +117,20 @@ public class AttackButtonGUI : MonoBehaviour
             else
             {
                 attackButton.transform.GetChild(0).GetComponent<MeshRenderer>().material.color = buttonColors[0];
+                StartCoroutine(EmptyPressHandler());
             }
         }
+    }
+
+    //! Coroutine that raises the mesh after an empty press, which starts no cooldown.
+    IEnumerator EmptyPressHandler()
+    {
+        // Presses wait until the mesh is back up, so they cannot stack and sink it further.
+        cooldownActive = true;
+        yield return new WaitForSeconds(1f / buttonPressSpeed);
+        attackButton.transform.GetChild(0).GetComponent<MeshRenderer>().material.color = buttonColors[1];
+        yield return StartCoroutine(Go.to(attackButton, 0.25f, new GoTweenConfig().localPosition(new Vector3(0, buttonPressDepth, 0), true).setEaseType(GoEaseType.BounceOut)).waitForCompletion());
+        cooldownActive = false;
     }
 
     //! Coroutine that transitions the level from showdown to chase.
@@ -138,8 +150,8 @@ public class AttackButtonGUI : MonoBehaviour
         while (t < 1f)
         {
             t += Time.deltaTime * buttonPressSpeed;
-            // Moves down by buttonPressDepth from where the press started; CoolDownHandler raises
-            // it back by the same amount.
+            // Moves down by buttonPressDepth from where the press started; CoolDownHandler, or
+            // EmptyPressHandler after an empty press, raises it back by the same amount.
             Vector3 targetPos = Vector3.Lerp(buttonPos, buttonPos - new Vector3(0, buttonPressDepth, 0), buttonPressCurve.Evaluate(t));
             attackButton.localPosition = targetPos;
             yield return null;

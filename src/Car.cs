@@ -68,7 +68,7 @@ public class Car : MonoBehaviour
         {
             if (studDropPrefab)
             {
-                GameObject blingDropGo = Instantiate(studDropPrefab, carTransform.localPosition, Quaternion.identity) as GameObject;
+                GameObject blingDropGo = Instantiate(studDropPrefab, carTransform.position, Quaternion.identity) as GameObject;
                 // SetParent keeps the world position, so drops stay where they spawned and then
                 // move with the car.
                 blingDropGo.transform.SetParent(carTransform);

@@ -47,6 +47,8 @@ public class CharacterManager : MonoBehaviour
     /// </summary>
     public void SelectCharacter(CharacterName character)
     {
+        // Cleared first, so a name with no entry leaves no hidden character current.
+        CurrentCharacter = null;
         // Characters
         for (int i = 0; i < characters.Length; i++)
         {

@@ -86,6 +86,7 @@ public class ChaseCamera : MonoBehaviour
     public AnimationCurve shakeCameraMagnitudeCurve;
     float currentMagnitude;
     float minCameraZ;
+    float cameraZ;
 
     private void Awake()
     {
@@ -95,6 +96,7 @@ public class ChaseCamera : MonoBehaviour
         initialPosition = cachedTransform.position;
         cameraHeight = initialPosition.y;
         maxCameraHeight = cameraHeight;
+        cameraZ = initialPosition.z;
 
         // Calculate the minimum Z position the camera can have (using the distance and the FOVs)
         minCameraZ = Mathf.Tan(normalFOV * Mathf.Deg2Rad / 2.0f) * initialPosition.z / Mathf.Tan(speedBoostFOV * Mathf.Deg2Rad / 2.0f);
@@ -202,8 +204,8 @@ public class ChaseCamera : MonoBehaviour
             // In CoreLoop1 the camera height follows the car's jumps; in CoreLoop2 it holds the
             // anchor height.
             currentPosition.y = carTarget.position.y + cameraHeight;
-            // This z overrides the value set by UpdateCameraZPosition while in CoreLoop1.
-            currentPosition.z = initialPosition.z;
+            // In CoreLoop1 the camera z follows UpdateCameraZPosition.
+            currentPosition.z = cameraZ;
         }
         else
         {
@@ -315,7 +317,7 @@ public class ChaseCamera : MonoBehaviour
     //feedback related
     public void UpdateCameraZPosition(float value)
     {
-        currentPosition.z = Mathf.Lerp(minCameraZ, initialPosition.z, value);
+        cameraZ = Mathf.Lerp(minCameraZ, initialPosition.z, value);
     }
 
     public void DoReset()

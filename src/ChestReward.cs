@@ -11,6 +11,7 @@ public class ChestReward : MonoBehaviour
 	public ParticleSystem particlesBuildSmoke;
 
 	private Vector3 initialGiftScale;
+	private Vector3 restPosition;
 
 	#region Getters / Setters
 	public static ChestReward Instance { get { return instance; } }
@@ -24,6 +25,7 @@ public class ChestReward : MonoBehaviour
 		// bump.
 		instance = this;
 		this.initialGiftScale = this.giftTransform.localScale;
+		this.restPosition = this.transform.localPosition;
 	}
 
 	private void Update()
@@ -37,7 +39,8 @@ public class ChestReward : MonoBehaviour
 	private IEnumerator ChestReceivedBlueprint()
 	{
 		float t = 0f;
-		Vector3 y = this.transform.localPosition;
+		// Bumps from the rest position, so a bump that starts during another ends in place.
+		Vector3 y = this.restPosition;
 		while (t < 1f)
 		{
 			// The offset works out to t(1-t) forward: 0.25 units at t=0.5, back to y at t=1, over

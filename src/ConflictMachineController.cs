@@ -327,7 +327,8 @@ public class ConflictMachineController : LairActivityController
         
 		// At step 0 this runs as well and passes -1, which deactivates every manager while
 		// PrepareHide runs; below 1 still counts as the first step when the machine reopens.
-		if(buildMethod == BuildMethod.DIY)
+		// Before the first show has built its managers there are none to step through.
+		if(buildMethod == BuildMethod.DIY && elementManagers != null)
 			SetElementManagerIndex(currentIndex - 1);
     }
 	
@@ -340,6 +341,9 @@ public class ConflictMachineController : LairActivityController
         //--------------------------------------------//
         backButtonController.Hide();
         backButtonController.OnClick -= OnPressBack;
+        // A back before the pick leaves PrepareShow's method handlers subscribed; the next show adds them again.
+        buttonBuildMethodRandomize.OnClick -= OnButtonPressRandomize;
+        buttonBuildMethodDIY.OnClick -= OnButtonPressDIY;
 
         scrollablePanel.isInteractable = false;
         scrollablePanel.GetComponent<Image>().raycastTarget = false;
@@ -581,6 +585,11 @@ public class ConflictMachineController : LairActivityController
             AudioController.Instance.PlayAudio(SfxCategory.Lair, 22);
             Go.to(lairCamera.transform, 1f, new GoTweenConfig().localPosition(camZoomOutTarget, false).setEaseType(GoEaseType.BackInOut));
             yield return new WaitForSeconds(1f);
+        }
+        else
+        {
+            // PrepareRandomizedGame zoomed out 6 already, so the original position is 6 ahead.
+            camOriginalPos += new Vector3(0f, 0f, 6f);
         }
 
 

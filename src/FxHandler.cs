@@ -65,6 +65,8 @@ public class FxHandler : MonoBehaviour
         fxEffects[id].effect.loop = true;
 
         yield return new WaitForSeconds(fxEffects[id].duration);
+        // Looping is switched off again, so a later TriggerFx on this entry can end.
+        fxEffects[id].effect.loop = false;
         fxEffects[id].effect.Stop(true);
         fxEffects[id].effect.gameObject.SetActive(false);
     }

@@ -318,6 +318,9 @@ public class GameObjectPoolController : MonoBehaviour
         }
 
         Destroy(prefabInstance.gameObject);
+        // The passed prefab is gone, so extra instances for an empty pool copy a pooled one.
+        if (pool.Count > 0)
+            prefab = pool[0];
 
         isInitialized = true;
     }

@@ -40,6 +40,13 @@ public class HUDFps : MonoBehaviour
 
     public void StartRecording()
     {
+        // A new recording starts from no samples and drops its own first interval.
+        fpsList.Clear();
+        minFPS = 80f;
+        timeleft = updateInterval;
+        accum = 0.0F;
+        frames = 0;
+        firstFrame = true;
         recording = true;
     }
 
@@ -65,8 +72,7 @@ public class HUDFps : MonoBehaviour
         if (timeleft <= 0.0)
         {
             float fps = accum / frames;
-            // The first interval is never reset, so it keeps accumulating until the next time
-            // timeleft is checked.
+            // The first interval is dropped, but its counters are reset like any other.
             if (!firstFrame)
             {
                 if (fps < minFPS)
@@ -75,15 +81,15 @@ public class HUDFps : MonoBehaviour
                 }
 
                 fpsList.Add(fps);
-
-                timeleft = updateInterval;
-                accum = 0.0F;
-                frames = 0;
             }
             else
             {
                 firstFrame = false;
             }
+
+            timeleft = updateInterval;
+            accum = 0.0F;
+            frames = 0;
         }
     }
 

@@ -109,7 +109,8 @@ public class HealthGUIManager : MonoBehaviour
 		{
 			for(int i = 0; i < maxHealth; i++)
 			{
-				GameObject go = Instantiate(new GameObject(character.name + "_" + (i + 1)),character.transform.GetChild(0).position,Quaternion.identity) as GameObject;
+				GameObject go = new GameObject(character.name + "_" + (i + 1));
+				go.transform.position = character.transform.GetChild(0).position;
 				go.transform.SetParent(character.transform.GetChild(0).transform);
 				go.transform.localPosition += new Vector3(healthPosition,0,0);
 				go.transform.localScale = Vector3.zero;

@@ -116,7 +116,7 @@ public class LairAnimationManager : AnimationManager
 				break;
 			case LairAnimationType.HamsterWheel:
 				TriggerAnimation(hamsterWheel);
-				ToggleAnimation(LairAnimationType.HamsterWheel,true);
+				ToggleAnimation(hamsterWheel,true);
 				break;				
 			case LairAnimationType.Dance:
 				TriggerAnimation(dance);

@@ -21,8 +21,9 @@ public class LairBallPitController : LairBlingController
 
     protected override Bling blingType { get { return Bling.BallPit; } }
 
-    void OnDestroy()
+    protected override void OnDestroy()
     {
+        base.OnDestroy();
         this.ballpitObjects = null;
     }
 

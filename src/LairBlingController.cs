@@ -82,7 +82,7 @@ public abstract class LairBlingController : LairNodeController {
     /// Unsubscribes so the price tag, which outlives nothing by itself, does not call back into a
     /// destroyed controller.
     /// </summary>
-    void OnDestroy() {
+    protected virtual void OnDestroy() {
         if (priceTag != null) {
             priceTag.OnPressPriceTag -= OnPressPriceTag;
         }

@@ -70,7 +70,8 @@ public class LairDanceFloorController : LairBlingController {
             Go.to(discoBallTransform, 10f, new GoTweenConfig().localRotation(Quaternion.Euler(new Vector3(0f, 180f, 0f))).setIterations(-1, GoLoopType.PingPong));
             Go.to(discoBallLightShaftsTransform, 10f, new GoTweenConfig().localRotation(Quaternion.Euler(new Vector3(0f, 0f, 180f))).setIterations(-1, GoLoopType.PingPong));
         } else {
-            // The light shafts' rotation tween is not killed here, only scaled to zero.
+            // The light shafts' rotation tween is killed before they scale to zero.
+            Go.killAllTweensWithTarget(discoBallLightShaftsTransform);
             Go.to(discoBallLightShaftsTransform, 0.5f, new GoTweenConfig().scale(Vector3.zero).setEaseType(GoEaseType.BackInOut));
             Go.killAllTweensWithTarget(discoBallTransform);
         }

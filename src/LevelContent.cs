@@ -165,7 +165,8 @@ public class LevelContent : MonoBehaviour
 
     IEnumerator DismissRemainingContentElements()
     {
-        while (dismissContentElementIndex < contentDummies.Length)
+        // Elements are placed in order, one per frame, so the first empty slot ends the placed ones.
+        while (dismissContentElementIndex < contentDummies.Length && contentElements[dismissContentElementIndex] != null)
         {
             contentElements[dismissContentElementIndex].UnregisterActionMethods(this);
             contentElements[dismissContentElementIndex].ReturnToPool();

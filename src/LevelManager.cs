@@ -341,7 +341,7 @@ public class LevelManager : MonoBehaviour
 
 		segmentHead.nextSegment = tailSegment;
 		tailSegment.cachedTransform.SetParent(segmentHead.cachedTransform, false);
-		tailSegment.cachedTransform.localPosition = segmentHead.cachedTransform.localPosition;
+		tailSegment.cachedTransform.localPosition = segmentHead.hook.localPosition;
 
 		// Setup of secondary scenery
 		if (currentLocation.secondaryScenerySegments.Length > 0)

@@ -110,7 +110,7 @@ public class OutroRewardManager : MonoBehaviour
         instance = this;
 
         // Add Buttons Listeners.
-        buttonReturnToLair.onClick.AddListener(() => OnClickReturnToLair());
+        buttonReturnToLair.onClick.AddListener(OnClickReturnToLair);
         buttonOpenChest.onClick.AddListener(() => OnClickOpenChest());
         buttonContinueToOpenChest.onClick.AddListener(() => OnClickContinueToOpenChest());
 
@@ -124,7 +124,7 @@ public class OutroRewardManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        buttonReturnToLair.onClick.RemoveListener(() => OnClickReturnToLair());
+        buttonReturnToLair.onClick.RemoveListener(OnClickReturnToLair);
     }
 
     private void OnClickReturnToLair()

@@ -59,6 +59,10 @@ public class PauseInGame : PauseManager
 
 	private void OnClickResumeGame()
 	{
+		// Only an open pause screen slides back, so a second resume cannot drift it.
+		if(!isActive)
+			return;
+
         GameGUIScreen.Instance.ResumeFromPause();
 
 		// So that time moves normally again!

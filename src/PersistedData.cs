@@ -74,7 +74,7 @@ public class PersistedData
 
         set
         {
-            SetFlag(PersistedFlags.StartHeroHasBeenChosen, true);
+            SetFlag(PersistedFlags.StartHeroHasBeenChosen, value);
         }
     }
 

@@ -490,6 +490,10 @@ public class PlayerCar : Car
     public void DoReset()
     {
         carTransform.localPosition = Vector3.zero;
+        // The physics step integrates these, so they restart from the reset pose at rest.
+        position = carTransform.position;
+        lastFramePosition = position;
+        yVelocity = 0;
         
         carSpinTransform.localRotation = Quaternion.identity;
 

@@ -78,7 +78,7 @@ public class ThrowableObject: MonoBehaviour
 
 		Vector3 fromPos = transform.position;
 		// The peak is halfway along the throw, at a random height between min and max.
-		Vector3 throwHeight = throwDirection + new Vector3(fromPos.x, Random.Range(throwHeightMin, throwHeightMax), fromPos.z - (throwDistance / 2.0f));
+		Vector3 throwHeight = throwDirection + new Vector3(fromPos.x, Random.Range(throwHeightMin, throwHeightMax), fromPos.z + (throwDirection.z < 0.0f ? throwDistance : -throwDistance) / 2.0f);
 		Vector3 targetPos = Vector3.zero;
 
 		while(t < 1.0f)
@@ -157,7 +157,13 @@ public class ThrowableObject: MonoBehaviour
 			}
 		}
 
-		// Unlike the block above, this and the fall-off assume a matching throw type was found.
+		// Without a matching throw type there is no mesh to fall off.
+		if(currentThrowType == null)
+		{
+			Destroy(gameObject);
+			yield break;
+		}
+
 		currentThrowType.mesh.GetComponent<TrailRenderer>().enabled = false;
 
 		t = 0.0f;

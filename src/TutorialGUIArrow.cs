@@ -18,7 +18,7 @@ public class TutorialGUIArrow : MonoBehaviour
     IEnumerator MoveArrow()
     {
         float t = 0f;
-        Vector3 startPos = transform.position;
+        Vector3 startPos = transform.localPosition;
         Vector3 endPos = startPos + new Vector3(0f, 750, 0f);
         Color startColor = transform.GetComponent<Image>().color;
         while (t < 1f)

@@ -125,7 +125,7 @@ public class TutorialManager : MonoBehaviour
             // None has nothing to show, so it goes straight back to normal play.
             case Tutorial.None:
                 Hide(tutorial);
-                break;
+                yield break;
             default:
                 break;
         }

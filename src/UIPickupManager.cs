@@ -509,6 +509,7 @@ public class UIPickupManager : MonoBehaviour {
         {
             // Parented to this manager rather than inGameUIParent.
             UIPickup pickup = NewPickup(this.transform);
+            pickup.pickupType = PickupType.Stud;
             pickup.pickupSprite = GetSprite(PickupType.Stud, type);
             pickup.studValue = value;
             pickup.loseStuds = true;

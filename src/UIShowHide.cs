@@ -23,6 +23,8 @@ public class UIShowHide : MonoBehaviour
 	/// </summary>
 	public void Show(bool instant=false)
 	{
+		// An earlier show or hide still running would write the same transforms each frame.
+		StopAllCoroutines();
 		StartCoroutine(ShowOrHide(true, instant));
 	}
 
@@ -32,6 +34,7 @@ public class UIShowHide : MonoBehaviour
 	/// </summary>
 	public void Hide(bool instant=false)
 	{
+		StopAllCoroutines();
 		if( isActiveAndEnabled )
 			StartCoroutine( ShowOrHide( false, instant ) );
 	}

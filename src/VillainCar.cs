@@ -370,7 +370,7 @@ public float[] rageLevelsWobbleNums = new float[3];
 		Vector3 startPoint = carTransform.localPosition;
 		Vector3 controlPoint1 = startPoint + new Vector3((startPoint.x < 0.0f) ? -exitingCL2SwingFactor : exitingCL2SwingFactor, 0.0f, exitingCL2TravellingDist/2.0f);
 		Vector3 controlPoint2 = startPoint + new Vector3(0.0f, 0.0f, exitingCL2TravellingDist);
-		Vector3 endPoint = startPoint + new Vector3(LevelManager.Instance.playerCar.carTransform.localPosition.x, 0.0f, exitingCL2TravellingDist + 5.0f);
+		Vector3 endPoint = startPoint + new Vector3(LevelManager.Instance.playerCar.carTransform.localPosition.x - startPoint.x, 0.0f, exitingCL2TravellingDist + 5.0f);
 
 		while(t < 1.0f)
 		{

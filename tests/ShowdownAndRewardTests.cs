@@ -107,6 +107,9 @@ public class ShowdownAndRewardTests
         Assert.Empty(Props(CharacterHost.Player));
         Assert.NotEqual("ForwardAttack", Level.playerCar.animationManager.CurrentAnim.CurrentStateName);
         Assert.True(AttackButton.interactable);
+        // The mesh comes back up.
+        HostGame.Wait(0.4f);
+        Assert.Equal(rest.y, Level.attackButtonGui.attackButton.localPosition.y, 3);
 
         Level.AmmoCount = 1;
         TestGame.Run("key Space", "wait 0.5");

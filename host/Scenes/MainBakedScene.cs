@@ -187,7 +187,7 @@ public static class MainBakedScene
         AttackButtonGUI attackButtonGUI = Add<AttackButtonGUI>(attackGUI, "buttonContainer", attackContainer, "attackGUIButton", attackButton,
             "attackButton", attackMesh, "ammoIconImage", Img("AttackAmmoIcon", attackContainer.transform),
             "cooldownImage", Img("AttackCooldown", attackContainer.transform), "ammoSprites", Sprites("AttackAmmo", 6),
-            "showHideCurve", Rise(), "buttonPressCurve", Bump(), "buttonFlashCurve", Bump(),
+            "showHideCurve", Rise(), "buttonPressCurve", Rise(), "buttonFlashCurve", Bump(),
             "buttonColors", new[] { Color.red, Color.white, Color.blue, Color.white });
 
         Transform steeringGUI = Ui("SteeringWheelGUI", canvasTransform).transform;
