@@ -104,6 +104,20 @@ public class ChaseTests
     }
 
     [Fact]
+    public void AmmoArrivingWhileItsCounterHidesShowsTheCounterAgain()
+    {
+        LevelManager level = Chase();
+        TestGame.Run("key Space", "wait 1");
+        UIShowHide counter = UIPickupManager.Instance.ammoShowHide;
+        level.AmmoCollected();
+        TestGame.Until(() => counter.transform.localPosition == counter.showPosition && counter.textBackground.localScale.x == 1f, 5f);
+        TestGame.Until(() => counter.textBackground.localScale.x != 1f, 10f);
+        level.AmmoCollected();
+        HostGame.Wait(2f);
+        Assert.Equal(counter.showPosition, counter.transform.localPosition);
+    }
+
+    [Fact]
     public void DragSteersRightAndReleaseStraightens()
     {
         LevelManager level = Chase();
@@ -191,6 +205,10 @@ public class ChaseTests
     {
         Chase();
         Assert.NotNull(HostGame.Find("TutorialArrows"));
+        // The rising arrow moves up from where it sits under the arrows.
+        Vector3 arrow = HostGame.Find("TutorialRisingArrow").transform.localPosition;
+        Assert.Equal(0f, arrow.x, 3);
+        Assert.InRange(arrow.y, 0f, 750f);
         Assert.True(Time.timeScale < 0.1f);
         TestGame.Run("key Space", "wait 1");
         Assert.Null(HostGame.Find("TutorialArrows"));

@@ -1,4 +1,5 @@
 using System.Linq;
+using DarkTonic.MasterAudio;
 using UnityEngine;
 using Xunit;
 
@@ -103,13 +104,25 @@ public class ConflictMachineTests
         TestGame.Run("click MachineBackButton", "wait 2");
         Assert.Null(HostGame.Find("ConflictMachineScreen"));
         TestGame.Run("click ConflictMachine", "wait 6");
-        TestGame.Run("click MachineRandomizeButton", "wait 5");
+        // The backs left no extra method handlers behind: one press, one click sound.
+        int sounds = MasterAudio.PlayedGroups.Count;
+        TestGame.Run("click MachineRandomizeButton");
+        Assert.Single(MasterAudio.PlayedGroups.Skip(sounds));
+        TestGame.Run("wait 5");
         Assert.Null(HostGame.Find("MachineBackButton"));
         TestGame.Until(() => GameManager.Instance.CurrentAppState == AppState.Game, 60f);
         Assert.Equal(Villain.Catwoman, match.villain);
         Assert.Equal(LocationType.City, match.location);
         Assert.Equal(ConflictType.BankRobbery, match.conflictType);
         Assert.Single(MMFlurry.Events, e => e.Name == "EnteringGame" && e.Values["RandomMission"] == "True");
+    }
+
+    [Fact]
+    public void BackRightAfterPickingDIYOnTheFirstShowHidesTheMachine()
+    {
+        BootAtMachine();
+        TestGame.Run("click MachineDIYButton", "wait 0.5", "click MachineBackButton", "wait 1.5");
+        Assert.Null(HostGame.Find("ConflictMachineScreen"));
     }
 
     [Fact]

@@ -75,7 +75,16 @@ public class ShowdownAndRewardTests
         // The opponent locks on and throws back while the player throws forward.
         TestGame.Until(() => Level.villainCar.IsLockedOnTarget, 10f);
         int studs = Level.StudsCount, drops = Level.villainCar.carTransform.childCount;
-        TestGame.Run("key Space", "wait 0.4");
+        // The throw arcs forward from the hand, never behind it.
+        float leastZ = float.MaxValue;
+        TestGame.Run("key Space");
+        for (int i = 0; i < 12; i++)
+        {
+            HostGame.Wait(HostGame.FrameTime);
+            foreach (ThrowableObject prop in Props(CharacterHost.Player))
+                leastZ = Mathf.Min(leastZ, prop.transform.position.z);
+        }
+        Assert.InRange(leastZ, Level.playerCar.throwOrigin.position.z - 0.01f, float.MaxValue);
         Assert.Equal(Level.ammoGainAmountOnCL2Enter - 1, Level.AmmoCount);
         Assert.Single(Props(CharacterHost.Player));
         Assert.False(AttackButton.interactable);
@@ -120,6 +129,37 @@ public class ShowdownAndRewardTests
         Assert.Equal(Level.playerStartHealth, Level.PlayerHealth);
         HostGame.Wait(1f);
         Assert.Null(HostGame.Find("AttackButton"));
+    }
+
+    [Fact]
+    public void AsTheVillainTheHeroSwervesInFrontOfThePlayerWhenTheAmmoRunsOut()
+    {
+        // Catwoman chosen in the lair; the conflict machine randomizes Batman, City and BankRobbery.
+        TestGame.FreshSave();
+        PersistedData data = PersistedData.Instance;
+        data.StartHeroHasBeenChosen = true;
+        data.TutorialCL1ContentShown = true;
+        data.TutorialCL2AttackShown = true;
+        data.InitiallySelectedMicrofigPair = MicrofigPair.Batman_Catwoman;
+        data.UnlockPlayableMicrofig(Microfig.Catwoman);
+        data.SelectedPlayableMicrofig = Microfig.Catwoman;
+        data.UnlockOpponentMicrofig(Microfig.Batman | Microfig.Catwoman);
+        data.UnlockLocationType(LocationType.City);
+        data.UnlockConflictType(ConflictType.BankRobbery);
+        TestGame.Boot(false);
+        TestGame.Run("wait 3", "click ConflictMachine", "wait 6", "click MachineRandomizeButton");
+        TestGame.Until(() => GameManager.Instance.CurrentAppState == AppState.Game, 60f);
+        Assert.True(ConflictManager.Instance.playingAsVillain);
+        TestGame.Run("wait 1", "key A", "wait 1");
+        TestGame.Run("press SteeringInput", "wait 0.5", "drag 0.25 0", "wait 0.3", "release");
+        Level.CL1Progress = 1f;
+        TestGame.Until(() => Level.gameState == GameState.Showdown, 90f);
+        float playerX = Level.playerCar.carTransform.localPosition.x;
+        Assert.True(playerX > 0.5f, playerX.ToString());
+
+        Level.AmmoCount = 0;
+        HostGame.Wait(6f);
+        Assert.Equal(playerX, Level.villainCar.carTransform.localPosition.x, 1);
     }
 
     [Fact]
