@@ -322,8 +322,7 @@ public class ChaseCamera : MonoBehaviour
 
     public void DoReset()
     {
-        // SetFOV runs before currentPosition is overwritten, so its z change is replaced by
-        // initialPosition below.
+        // SetFOV(0) puts cameraZ back to initialPosition.z, the z that CoreLoop1 follows.
         SetFOV(0);
         currentMagnitude = 0;
         SetEmissionRate(1);
